@@ -1,0 +1,8 @@
+public class ChangeBackgroundColorOnStageAdvance
+{
+    private MaterialController materialController;
+    
+    public ChangeBackgroundColorOnStageAdvance(MaterialController materialController)
+    {
+    }
+}

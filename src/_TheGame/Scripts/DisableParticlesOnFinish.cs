@@ -1,0 +1,11 @@
+using UnityEngine;
+
+namespace _TheGame.Scripts
+{
+    /// <summary>
+    /// Has no behaviour; adding it changes nothing.
+    /// </summary>
+    public class DisableParticlesOnFinish : MonoBehaviour
+    {
+    }
+}
