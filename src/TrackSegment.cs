@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using _TheGame.Scripts;
-using _TheGame.Scripts.Extensions;
 using _TheGame.Scripts.Obstacles;
 using _TheGame.Scripts.Pools;
 using _TheGame.Scripts.PowerUps;

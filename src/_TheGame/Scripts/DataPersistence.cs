@@ -1,6 +1,4 @@
-using JoostenProductions;
 using UnityEngine;
-using zFrame.UI;
 
 namespace _TheGame.Scripts
 {

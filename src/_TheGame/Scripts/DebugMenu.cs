@@ -3,9 +3,8 @@ using MoreMountains.Tools;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
-using LightningBolt = Coffee.UIExtensions.LightningBolt;
 using _TheGame.Scripts.Enums;
-using _TheGame.Scripts.PowerUps.DamagePowerUp;
+using static _TheGame.Scripts.PowerUps.DamagePowerUp;
 using _TheGame.Scripts.Tracks;
 
 namespace _TheGame.Scripts

@@ -13,7 +13,7 @@ namespace _TheGame.Scripts
 
         }
 
-        public void StartMoveToZero(float duration)
+        public void StartMoveToZero(float duration = 1f)
         {
             // Mover hasta Y=0 desde la posición actual en X
             moverFromTo.StartMovingY(targetY: 0f,  duration: duration);

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using _TheGame.Scripts.Enums;
-using _TheGame.Scripts.Extensions;
 using _TheGame.Scripts.FX;
 using _TheGame.Scripts.Pools;
 using _TheGame.Scripts.Sound;

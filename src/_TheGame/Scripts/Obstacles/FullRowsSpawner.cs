@@ -62,7 +62,7 @@ namespace _TheGame.Scripts.Obstacles {
             return cubeHp;
         }
 
-        protected TargetCube InstantiateTargetCube(int lane, int row, int minHp, int maxHp, int cubeHp,
+        protected virtual TargetCube InstantiateTargetCube(int lane, int row, int minHp, int maxHp, int cubeHp,
             Action<int> hitTarget, Action<string> onPlayerCollision) {
 
             var targetCube = TargetCubesPool.Rent();

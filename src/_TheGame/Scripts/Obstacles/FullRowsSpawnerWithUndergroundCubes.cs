@@ -10,10 +10,9 @@ namespace _TheGame.Scripts.Obstacles {
         [SerializeField] private float chance = 0.3f;
 
         /// <summary>
-        /// Private and not an override, so the base Spawn calls the base InstantiateTargetCube and
-        /// this one is not reached from it.
+        /// Overrides the base, so the base Spawn reaches it for every cube.
         /// </summary>
-        private TargetCube InstantiateTargetCube(int lane, int row, int minHp, int maxHp, int cubeHp,
+        protected override TargetCube InstantiateTargetCube(int lane, int row, int minHp, int maxHp, int cubeHp,
             Action<int> hitTarget, Action<string> onPlayerCollision) {
 
             var targetCube = base.InstantiateTargetCube(lane, row, minHp, maxHp, cubeHp, hitTarget,

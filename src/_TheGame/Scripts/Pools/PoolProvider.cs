@@ -1,5 +1,5 @@
 using System;
-using _TheGame.Scripts.Collections.Map;
+using Collections.Map;
 using Functional.Maybe;
 using UniRx;
 using UniRx.Toolkit;

@@ -1,5 +1,4 @@
 using System;
-using _TheGame.Scripts.ScriptableObjects;
 
 namespace _TheGame.Scripts.Stages
 {

@@ -101,7 +101,7 @@ namespace _TheGame.Scripts.StateMachine
             }
 
             statesStack[statesStack.Count - 1].Exit(statesStack[statesStack.Count - 2]);
-            statesStack[statesStack.Count - 2].Enter(statesStack[statesStack.Count - 2]);
+            statesStack[statesStack.Count - 2].Enter(statesStack[statesStack.Count - 1]);
 
             statesStack.RemoveAt(statesStack.Count - 1);
         }

@@ -1,4 +1,3 @@
-using _TheGame.Scripts.Extensions;
 using UnityEngine;
 
 namespace _TheGame.Scripts.Tracks

@@ -4,7 +4,7 @@ using UnityEngine;
 
 namespace _TheGame.Scripts.Utils
 {
-    public class ScoreUtil
+    public static class ScoreUtil
     {
 
         /// <summary>
@@ -12,7 +12,7 @@ namespace _TheGame.Scripts.Utils
         /// decimals, and above that as millions. Example: 12,340 becomes "12.34K" and 1,500,000
         /// becomes "1.5M".
         /// </summary>
-        public static string FormatNumber(int num)
+        public static string FormatNumber(this int num)
         {
             return FormatNumber(num, 10 * 1000, "0.##");
         }
