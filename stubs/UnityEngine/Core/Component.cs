@@ -1,0 +1,76 @@
+// Stand-in for the engine's Component, Behaviour and MonoBehaviour (UnityEngine): plain, headless.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public class Component : Object
+    {
+        internal GameObject go;
+        internal bool awoken, enabledCalled, started;
+        Messages messages;
+        internal Messages msgs => messages ??= Messages.For(GetType());
+
+        public GameObject gameObject { get => go; internal set => go = value; }
+        public Transform transform => go?.transform;
+        public override string name { get => go != null ? go.name : base.name; set { if (go != null) go.name = value; else base.name = value; } }
+        public string tag { get => go.tag; set => go.tag = value; }
+        public bool CompareTag(string t) => go.CompareTag(t);
+
+        public T GetComponent<T>() => go.GetComponent<T>();
+        public Component GetComponent(Type type) => go.GetComponent(type);
+        public bool TryGetComponent<T>(out T component) => go.TryGetComponent(out component);
+        public T[] GetComponents<T>() => go.GetComponents<T>();
+        public T GetComponentInChildren<T>(bool includeInactive = false) => go.GetComponentInChildren<T>(includeInactive);
+        public T[] GetComponentsInChildren<T>(bool includeInactive = false) => go.GetComponentsInChildren<T>(includeInactive);
+        public T GetComponentInParent<T>() => go.GetComponentInParent<T>();
+        public T[] GetComponentsInParent<T>() => go.GetComponentsInParent<T>();
+
+        internal virtual bool IsEnabled => true;
+    }
+
+    public class Behaviour : Component
+    {
+        [SerializeField] internal bool m_Enabled = true;
+
+        public bool enabled
+        {
+            get => m_Enabled;
+            set
+            {
+                if (m_Enabled == value) return;
+                m_Enabled = value;
+                if (go == null || destroyed || !awoken || !go.activeInHierarchy) return;
+                if (value && !enabledCalled) { enabledCalled = true; EngineHost.Call(this, msgs.OnEnable); }
+                else if (!value && enabledCalled) { enabledCalled = false; EngineHost.Call(this, msgs.OnDisable); }
+            }
+        }
+        public bool isActiveAndEnabled => m_Enabled && go != null && go.activeInHierarchy;
+        internal override bool IsEnabled => m_Enabled;
+    }
+
+    public class MonoBehaviour : Behaviour
+    {
+        internal readonly List<Coroutine> coroutines = new List<Coroutine>();
+
+        public Coroutine StartCoroutine(IEnumerator routine)
+        {
+            if (routine == null) throw new ArgumentNullException(nameof(routine));
+            if (go == null || !go.activeInHierarchy)
+            {
+                Debug.LogError($"Coroutine couldn't be started because the game object '{name}' is inactive!");
+                return null;
+            }
+            return Coroutines.Start(this, routine);
+        }
+        public void StopCoroutine(Coroutine routine) { if (routine != null) Coroutines.Stop(routine); }
+        public void StopCoroutine(IEnumerator routine)
+        {
+            foreach (var c in coroutines.ToArray()) if (c.routine == routine) Coroutines.Stop(c);
+        }
+        public void StopAllCoroutines() { foreach (var c in coroutines.ToArray()) Coroutines.Stop(c); }
+
+        public static void print(object message) => Debug.Log(message);
+    }
+}
