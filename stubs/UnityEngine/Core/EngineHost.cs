@@ -68,6 +68,8 @@ namespace UnityEngine
             SceneManager.activeName = SceneManager.pendingLoad = null;
             Resources.Cache.Clear();
             levelLoadTime = 0;
+            AudioListener.volume = 1f; AudioListener.pause = false;
+            RenderTexture.active = null;
         }
 
         public static void Run(float seconds)
