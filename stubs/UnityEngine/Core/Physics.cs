@@ -158,7 +158,8 @@ namespace UnityEngine
         // Messages go to the collider's object and to its rigidbody's object when that is another one.
         static void Send(Collider self, Collider other, bool enter)
         {
-            if (!self || !other) return;
+            // An object deactivated earlier in the same step gets no more messages.
+            if (!self || !other || !self.go.activeInHierarchy || !other.go.activeInHierarchy) return;
             EngineHost.SendTrigger(self.go, other, enter);
             var rb = self.attachedRigidbody;
             if (rb != null && rb.go != self.go) EngineHost.SendTrigger(rb.go, other, enter);
