@@ -160,6 +160,7 @@ namespace _TheGame.Scripts
         private static void InitializeApplication()
         {
             RemoteConfiguration.Initialize();
+            LeaderboardsService.Instance.Authenticate();
             Application.targetFrameRate = 60;
         }
 
