@@ -2,12 +2,14 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using Example;
 using UnityEngine;
 using UnityEngine.Advertisements;
 using VoxelBusters.NativePlugins;
 using Xunit;
 using _TheGame.Scripts;
+using _TheGame.Scripts.GameServices;
 using _TheGame.Scripts.StateMachine;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -33,6 +35,10 @@ namespace Game.Tests
             InAppPurchaser.Instance.SetPaid(false);
             UnityEngine.RemoteSettings.Values.Clear();
             NPBinding.GameServices.Scores.Clear();
+            NPBinding.GameServices.Available = true;
+            // The game services wrapper is a process-wide singleton: a sign-in must not leak in.
+            typeof(LeaderboardsService).GetField("instance", BindingFlags.NonPublic | BindingFlags.Static)
+                .SetValue(null, null);
         }
 
         /// <summary>Boots the app as the example does and runs its first second.</summary>

@@ -94,9 +94,10 @@ namespace _TheGame.Scripts {
                         new System.Runtime.Serialization.DataContractSerializer(typeof(SerializableData));
                     // Only reached when the file exists, though it can still vanish or be locked
                     // before opening.
-                    System.IO.FileStream file = System.IO.File.Open(filePath, System.IO.FileMode.Open);
-                    obj = (SerializableData) serializer.ReadObject(file);
-                    file.Close();
+                    using (System.IO.FileStream file = System.IO.File.Open(filePath, System.IO.FileMode.Open))
+                    {
+                        obj = (SerializableData) serializer.ReadObject(file);
+                    }
                 }
                 catch (Exception e)
                 {
