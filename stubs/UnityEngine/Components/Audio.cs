@@ -24,7 +24,6 @@ namespace UnityEngine
         [SerializeField] float m_Volume = 1f;
         public float pitch = 1f;
         public bool loop;
-        public bool mute;
         [System.NonSerialized] bool playing;
         [System.NonSerialized] float playEnd, oneShotEnd = float.NegativeInfinity;
 

@@ -7,7 +7,6 @@ namespace UnityEngine
         public float orthographicSize = 5f;
         public float fieldOfView = 60f;
         public float nearClipPlane = 0.3f;
-        public float farClipPlane = 1000f;
         public bool allowHDR = true;
         public Color backgroundColor = new Color(0.19215687f, 0.3019608f, 0.4745098f, 0f);
         public RenderTexture targetTexture;
@@ -31,7 +30,6 @@ namespace UnityEngine
             get => aspectOverride > 0f ? aspectOverride : (float)pixelWidth / pixelHeight;
             set => aspectOverride = value;
         }
-        public void ResetAspect() => aspectOverride = -1f;
 
         // Draws nothing: the target (or the screen) is cleared to the background colour.
         public void Render()
@@ -62,9 +60,6 @@ namespace UnityEngine
             var local = new Vector3((position.x - 0.5f) * 2f * w, (position.y - 0.5f) * 2f * h, position.z);
             return transform.position + transform.rotation * local;
         }
-
-        public Vector3 ScreenToWorldPoint(Vector3 position) =>
-            ViewportToWorldPoint(new Vector3(position.x / pixelWidth, position.y / pixelHeight, position.z));
 
         public Ray ViewportPointToRay(Vector3 position)
         {

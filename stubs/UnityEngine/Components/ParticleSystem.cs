@@ -18,7 +18,6 @@ namespace UnityEngine
 
         // Plays main.duration of scaled time, forever when main.loop.
         public bool isPlaying => playing && (m_Loop || elapsed < m_Duration);
-        public bool isStopped => !isPlaying;
         public float time => elapsed;
 
         public void Play() => Play(true);

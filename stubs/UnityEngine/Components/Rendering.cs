@@ -39,16 +39,12 @@ namespace UnityEngine
             if (i >= 0) m_Values[i] = v; else { m_Keys.Add(key); m_Values.Add(v); }
         }
 
-        public bool HasProperty(string name) => m_Keys.Contains("c" + name) || m_Keys.Contains("f" + name) || m_Keys.Contains("o" + name);
         public Color GetColor(string name) => TryGet("c" + name, out var v) ? (Color)v : Color.clear;
         public void SetColor(string name, Color value) => Set("c" + name, value);
-        public float GetFloat(string name) => TryGet("f" + name, out var v) ? v.x : 0f;
-        public void SetFloat(string name, float value) => Set("f" + name, new Vector4(value, 0, 0, 0));
         public Vector2 GetTextureOffset(string name) => TryGet("o" + name, out var v) ? (Vector2)v : Vector2.zero;
         public void SetTextureOffset(string name, Vector2 value) => Set("o" + name, value);
 
         public Color color { get => TryGet("c_Color", out var v) ? (Color)v : Color.white; set => SetColor("_Color", value); }
-        public Vector2 mainTextureOffset { get => GetTextureOffset("_MainTex"); set => SetTextureOffset("_MainTex", value); }
     }
 
     public class Mesh : Object
@@ -58,9 +54,6 @@ namespace UnityEngine
 
         public Mesh() { }
 
-        public Vector3[] vertices { get => m_Vertices.ToArray(); set => m_Vertices = new List<Vector3>(value); }
-        public int vertexCount => m_Vertices.Count;
-        public Vector2[] uv { get => m_UV.ToArray(); set => m_UV = new List<Vector2>(value); }
         public void GetUVs(int channel, List<Vector2> uvs) { uvs.Clear(); if (channel == 0) uvs.AddRange(m_UV); }
         public void SetUVs(int channel, List<Vector2> uvs) { if (channel == 0) m_UV = new List<Vector2>(uvs); }
 
@@ -92,7 +85,6 @@ namespace UnityEngine
         [System.NonSerialized] Material[] instances = new Material[0];
 
         public bool enabled { get => m_Enabled; set => m_Enabled = value; }
-        public bool isVisible => m_Enabled && gameObject.activeInHierarchy;
 
         public Material sharedMaterial
         {

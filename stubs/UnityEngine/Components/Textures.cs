@@ -18,7 +18,6 @@ namespace UnityEngine
 
         public RenderTexture(int width, int height, int depth) { this.width = width; this.height = height; this.depth = depth; }
         public RenderTexture(int width, int height) : this(width, height, 0) { }
-        public void Release() { }
     }
 
     public class Texture2D : Texture
@@ -51,7 +50,6 @@ namespace UnityEngine
 
         public Color GetPixel(int x, int y) =>
             pixels[Mathf.Clamp(y, 0, height - 1) * width + Mathf.Clamp(x, 0, width - 1)];
-        public void SetPixel(int x, int y, Color color) => pixels[y * width + x] = color;
         public void Apply(bool updateMipmaps = true, bool makeNoLongerReadable = false) { }
     }
 }

@@ -14,7 +14,6 @@ namespace UnityEngine.Events
 
         protected void Add(Delegate d) { if (d != null) listeners.Add(d); }
         protected void Remove(Delegate d) => listeners.Remove(d);
-        public void RemoveAllListeners() => listeners.Clear();
         // A snapshot, so listeners may add or remove listeners while being called.
         protected Delegate[] Listeners() => listeners.ToArray();
     }

@@ -46,7 +46,6 @@ namespace UnityEngine
                 else if (!value && enabledCalled) { enabledCalled = false; EngineHost.Call(this, msgs.OnDisable); }
             }
         }
-        public bool isActiveAndEnabled => m_Enabled && go != null && go.activeInHierarchy;
         internal override bool IsEnabled => m_Enabled;
     }
 
@@ -71,6 +70,5 @@ namespace UnityEngine
         }
         public void StopAllCoroutines() { foreach (var c in coroutines.ToArray()) Coroutines.Stop(c); }
 
-        public static void print(object message) => Debug.Log(message);
     }
 }

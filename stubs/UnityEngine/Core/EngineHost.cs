@@ -25,7 +25,6 @@ namespace UnityEngine
 
         internal static readonly List<GameObject> Objects = new List<GameObject>();
         internal static readonly Dictionary<string, Action> scenes = new Dictionary<string, Action>();
-        internal static float levelLoadTime;
         static readonly List<(Object obj, float at)> pendingDestroy = new List<(Object, float)>();
 
         // Input fed by the host, applied at the start of the next frame.
@@ -67,7 +66,6 @@ namespace UnityEngine
             scenes.Clear();
             SceneManager.activeName = SceneManager.pendingLoad = null;
             Resources.Cache.Clear();
-            levelLoadTime = 0;
             AudioListener.volume = 1f; AudioListener.pause = false;
             RenderTexture.active = null;
         }
@@ -238,9 +236,7 @@ namespace UnityEngine
             else if (obj is Component c)
             {
                 if (c.enabledCalled) { c.enabledCalled = false; Call(c, c.msgs.OnDisable); }
-                if (c.awoken) Call(c, c.msgs.OnDestroy);
-                if (c is MonoBehaviour mb) Coroutines.StopAll(mb);
-                c.destroyed = true;
+                DestroyComponent(c);
                 c.go.components.Remove(c);
             }
             else
@@ -252,14 +248,16 @@ namespace UnityEngine
 
         static void DestroyTree(GameObject go)
         {
-            foreach (var c in go.components.ToArray())
-            {
-                if (c.awoken && !c.destroyed) Call(c, c.msgs.OnDestroy);
-                if (c is MonoBehaviour mb) Coroutines.StopAll(mb);
-                c.destroyed = true;
-            }
+            foreach (var c in go.components.ToArray()) if (!c.destroyed) DestroyComponent(c);
             foreach (var t in go.transform.children.ToArray()) DestroyTree(t.gameObject);
             go.destroyed = true;
+        }
+
+        static void DestroyComponent(Component c)
+        {
+            if (c.awoken) Call(c, c.msgs.OnDestroy);
+            if (c is MonoBehaviour mb) Coroutines.StopAll(mb);
+            c.destroyed = true;
         }
 
         static void LoadPending()
@@ -270,7 +268,6 @@ namespace UnityEngine
                 if (!go.destroyed && go.transform.parent == null && !go.dontDestroy) DestroyNow(go);
             Objects.RemoveAll(g => g.destroyed);
             SceneManager.activeName = name;
-            levelLoadTime = Time.scaledTime;
             scenes[name]();
         }
     }

@@ -55,7 +55,6 @@ namespace UnityEngine
     public struct RaycastHit
     {
         public Vector3 point { get; set; }
-        public Vector3 normal { get; set; }
         public float distance { get; set; }
         public Collider collider { get; set; }
         public Transform transform => collider?.transform;
@@ -78,7 +77,6 @@ namespace UnityEngine
         static LayerMask() { ResetNames(); }
 
         public static int NameToLayer(string layerName) => Array.IndexOf(Names, layerName);
-        public static string LayerToName(int layer) => layer >= 0 && layer < 32 ? Names[layer] ?? "" : "";
         public static int GetMask(params string[] layerNames)
         {
             int m = 0;
@@ -90,7 +88,6 @@ namespace UnityEngine
     public static class Physics
     {
         public const int DefaultRaycastLayers = ~(1 << 2);
-        public const int AllLayers = -1;
         internal static readonly int[] ignore = new int[32];   // bit j of ignore[i]: layers i and j do not touch
         static readonly Dictionary<long, (Collider a, Collider b)> touching = new Dictionary<long, (Collider, Collider)>();
 
@@ -192,20 +189,18 @@ namespace UnityEngine
                 var b = c.bounds;
                 Vector3 mn = b.min, mx = b.max;
                 float tmin = float.NegativeInfinity, tmax = float.PositiveInfinity;
-                int axis = -1; bool hit = true;
+                bool hit = true;
                 for (int k = 0; k < 3 && hit; k++)
                 {
                     if (Math.Abs(dir[k]) < 1e-9f) { if (origin[k] < mn[k] || origin[k] > mx[k]) hit = false; continue; }
                     float t1 = (mn[k] - origin[k]) / dir[k], t2 = (mx[k] - origin[k]) / dir[k];
                     if (t1 > t2) { var s = t1; t1 = t2; t2 = s; }
-                    if (t1 > tmin) { tmin = t1; axis = k; }
+                    if (t1 > tmin) tmin = t1;
                     if (t2 < tmax) tmax = t2;
                     if (tmin > tmax) hit = false;
                 }
                 if (!hit || tmin < 0 || tmin > maxDistance) continue;
-                var normal = Vector3.zero;
-                if (axis >= 0) normal[axis] = dir[axis] > 0 ? -1 : 1;
-                hits.Add(new RaycastHit { point = origin + dir * tmin, distance = tmin, normal = normal, collider = c });
+                hits.Add(new RaycastHit { point = origin + dir * tmin, distance = tmin, collider = c });
             }
             hits.Sort((x, y) => x.distance.CompareTo(y.distance));
             return hits.ToArray();

@@ -21,8 +21,6 @@ namespace UnityEngine
         public static string persistentDataPath { get { Directory.CreateDirectory(EngineHost.PersistentDataPath); return EngineHost.PersistentDataPath; } }
         public static string version => "1.0";
         public static RuntimePlatform platform => RuntimePlatform.LinuxPlayer;
-        public static bool isEditor => false;
-        public static bool isMobilePlatform => false;
         public static int targetFrameRate { get; set; } = -1;
         public static NetworkReachability internetReachability => EngineHost.Reachability;
         public static void OpenURL(string url) => EngineHost.Output?.Invoke("[OpenURL] " + url);
@@ -45,8 +43,6 @@ namespace UnityEngine
     {
         public static int width => EngineHost.ScreenWidth;
         public static int height => EngineHost.ScreenHeight;
-        public static float dpi => 440f;
-        public static Rect safeArea => new Rect(0, 0, width, height);
     }
 
     public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
@@ -72,12 +68,9 @@ namespace UnityEngine
     {
         public static Touch[] touches => EngineHost.touchLive ? new[] { EngineHost.touch } : new Touch[0];
         public static int touchCount => EngineHost.touchLive ? 1 : 0;
-        public static Touch GetTouch(int index) => touches[index];
-        public static bool touchSupported => true;
         public static Vector3 mousePosition => EngineHost.touch.position;
         public static bool GetMouseButtonDown(int button) => button == 0 && EngineHost.touchLive && EngineHost.touch.phase == TouchPhase.Began;
         public static bool GetMouseButton(int button) => button == 0 && EngineHost.touchLive && EngineHost.touch.phase != TouchPhase.Ended;
-        public static bool GetMouseButtonUp(int button) => button == 0 && EngineHost.touchLive && EngineHost.touch.phase == TouchPhase.Ended;
         public static bool GetKeyDown(KeyCode key) => EngineHost.keysDown.Contains(key);
     }
 
@@ -90,11 +83,9 @@ namespace UnityEngine
         public static void LogWarning(object message, Object context) => LogWarning(message);
         public static void LogError(object message) => EngineHost.Output?.Invoke("[Error] " + message);
         public static void LogError(object message, Object context) => LogError(message);
-        public static void LogFormat(string format, params object[] args) => Log(string.Format(format, args));
         public static void LogException(Exception exception) => EngineHost.LogException(exception);
         public static void DrawRay(Vector3 start, Vector3 dir) { }
         public static void DrawRay(Vector3 start, Vector3 dir, Color color, float duration = 0f) { }
-        public static void DrawLine(Vector3 start, Vector3 end, Color color = default, float duration = 0f) { }
         public static void Break() { }
     }
 }

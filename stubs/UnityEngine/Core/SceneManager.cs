@@ -9,15 +9,6 @@ namespace UnityEngine.SceneManagement
         internal Scene(string name) { sceneName = name; }
         public string name => sceneName;
         public bool isLoaded => sceneName != null && (sceneName == SceneManager.activeName || sceneName == "DontDestroyOnLoad");
-        public bool IsValid() => isLoaded;
-        public int buildIndex => sceneName == null ? -1 : new List<string>(EngineHost.scenes.Keys).IndexOf(sceneName);
-        public GameObject[] GetRootGameObjects()
-        {
-            var list = new List<GameObject>();
-            foreach (var go in EngineHost.Objects)
-                if (!go.destroyed && go.transform.parent == null && go.scene.name == sceneName) list.Add(go);
-            return list.ToArray();
-        }
         public static bool operator ==(Scene a, Scene b) => a.sceneName == b.sceneName;
         public static bool operator !=(Scene a, Scene b) => a.sceneName != b.sceneName;
         public override bool Equals(object o) => o is Scene s && s == this;
@@ -28,10 +19,8 @@ namespace UnityEngine.SceneManagement
     {
         internal static string activeName, pendingLoad;
 
-        public static Scene GetActiveScene() => new Scene(activeName);
         public static Scene GetSceneByName(string name) => name == activeName ? new Scene(name) : default;
         public static bool SetActiveScene(Scene scene) => scene.isLoaded && scene.name == activeName;
-        public static int sceneCount => activeName == null ? 0 : 1;
 
         // Happens at the end of the current frame (after destroys).
         public static void LoadScene(string sceneName)

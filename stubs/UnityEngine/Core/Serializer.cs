@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Reflection;
 using System.Text.Json;
-using UnityEngine.Serialization;
 
 namespace UnityEngine
 {
@@ -194,49 +193,15 @@ namespace UnityEngine
             return g;
         }
 
-        // Fills serialized fields from a JSON object (field names as keys; FormerlySerializedAs names accepted).
+        // Fills serialized fields of plain values (text, numbers, flags) from a JSON object keyed by field name.
         internal static void FillFromJson(object target, JsonElement e)
         {
-            if (e.ValueKind != JsonValueKind.Object) return;
             foreach (var f in Fields(target.GetType()))
             {
-                if (!e.TryGetProperty(f.Name, out var p))
-                {
-                    bool found = false;
-                    foreach (FormerlySerializedAsAttribute a in f.GetCustomAttributes(typeof(FormerlySerializedAsAttribute), false))
-                        if (e.TryGetProperty(a.oldName, out p)) { found = true; break; }
-                    if (!found) continue;
-                }
-                f.SetValue(target, FromJson(p, f.FieldType, f.GetValue(target)));
+                if (!e.TryGetProperty(f.Name, out var p) || p.ValueKind == JsonValueKind.Null) continue;
+                if (f.FieldType == typeof(string)) f.SetValue(target, p.GetString());
+                else if (f.FieldType.IsPrimitive) f.SetValue(target, Convert.ChangeType(p.GetRawText(), f.FieldType, CultureInfo.InvariantCulture));
             }
-        }
-
-        static object FromJson(JsonElement p, Type t, object existing)
-        {
-            if (typeof(Object).IsAssignableFrom(t)) return existing;
-            if (p.ValueKind == JsonValueKind.Null) return t.IsValueType ? existing : null;
-            if (t == typeof(string)) return p.ValueKind == JsonValueKind.String ? p.GetString() : p.GetRawText();
-            if (t.IsEnum) return p.ValueKind == JsonValueKind.String ? Enum.Parse(t, p.GetString(), true) : Enum.ToObject(t, p.GetInt64());
-            if (t == typeof(bool)) return p.ValueKind == JsonValueKind.Number ? p.GetDouble() != 0 : p.GetBoolean();
-            if (t.IsPrimitive) return Convert.ChangeType(p.ValueKind == JsonValueKind.String ? p.GetString() : p.GetRawText(), t, CultureInfo.InvariantCulture);
-            if (t.IsArray || IsList(t))
-            {
-                var et = t.IsArray ? t.GetElementType() : t.GetGenericArguments()[0];
-                var items = new List<object>();
-                if (p.ValueKind == JsonValueKind.Array) foreach (var x in p.EnumerateArray()) items.Add(FromJson(x, et, null));
-                if (t.IsArray)
-                {
-                    var arr = Array.CreateInstance(et, items.Count);
-                    for (int i = 0; i < items.Count; i++) arr.SetValue(items[i], i);
-                    return arr;
-                }
-                var l = (IList)Activator.CreateInstance(t);
-                foreach (var x in items) l.Add(x);
-                return l;
-            }
-            var o = existing ?? New(t);
-            FillFromJson(o, p);
-            return o;
         }
     }
 }

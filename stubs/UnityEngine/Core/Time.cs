@@ -11,12 +11,9 @@ namespace UnityEngine
         public static float deltaTime => inFixed ? fixedDeltaTime : EngineHost.FrameTime * scale;
         public static float unscaledTime => unscaled;
         public static float unscaledDeltaTime => EngineHost.FrameTime;
-        public static float fixedTime => fixedT;
         public static float fixedDeltaTime { get; set; } = 0.02f;
         public static float timeScale { get => scale; set => scale = value < 0 ? 0 : value; }
         public static int frameCount => frames;
-        public static float realtimeSinceStartup => unscaled;
-        public static float timeSinceLevelLoad => scaledTime - EngineHost.levelLoadTime;
 
         internal static void Reset()
         {

@@ -69,7 +69,5 @@ namespace UnityEngine
                 ? new AnimationCurve(new Keyframe(timeStart, valueStart))
                 : new AnimationCurve(new Keyframe(timeStart, valueStart), new Keyframe(timeEnd, valueEnd));
 
-        public static AnimationCurve Constant(float timeStart, float timeEnd, float value) =>
-            Linear(timeStart, value, timeEnd, value);
     }
 }
