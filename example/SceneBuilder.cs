@@ -343,7 +343,7 @@ namespace Example
     }
 
     // Sets a field the way the serializer would (private [SerializeField] ones too, declared on any base class).
-    internal static class FieldSetter
+    public static class FieldSetter
     {
         public static T Set<T>(this T target, string field, object value)
         {

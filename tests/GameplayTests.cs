@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using System.Reflection;
+using Example;
 using TMPro;
 using UnityEngine;
 using Xunit;
@@ -277,7 +278,7 @@ namespace Game.Tests
             Boot();
             var segment = Object.FindObjectsOfType<TrackSegment>().OrderBy(s => s.transform.position.z).First();
             var spawner = ScriptableObject.CreateInstance<FullRowsSpawnerWithUndergroundCubes>();
-            typeof(FullRowsSpawnerWithUndergroundCubes).GetField("chance", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(spawner, 1f);
+            spawner.Set("chance", 1f);
             spawner.TargetCubesPool = (GameObjectPool<TargetCube>)typeof(Loader)
                 .GetField("targetCubesPool", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Find<Loader>());
 

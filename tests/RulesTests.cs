@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using System.Reflection;
+using Example;
 using UnityEngine;
 using Xunit;
 using _TheGame.Scripts;
@@ -24,18 +25,6 @@ namespace Game.Tests
             {
                 var info = type.GetField(field, Any | BindingFlags.DeclaredOnly);
                 if (info != null) return info.GetValue(target);
-            }
-            throw new MissingFieldException(field);
-        }
-
-        private static T Set<T>(T target, string field, object value)
-        {
-            for (var type = target.GetType(); type != null; type = type.BaseType)
-            {
-                var info = type.GetField(field, Any | BindingFlags.DeclaredOnly);
-                if (info == null) continue;
-                info.SetValue(target, value);
-                return target;
             }
             throw new MissingFieldException(field);
         }
@@ -197,9 +186,9 @@ namespace Game.Tests
         public void FullRowsFillEveryCellWithLowerHpOnTheSafeLane(int rows, int budget, int safeMin, int safeMax, int normalMin, int normalMax)
         {
             var spawner = Asset<FullRowsSpawner>();
-            Set(spawner, "rowsCount", rows);
+            spawner.Set("rowsCount", rows);
             var lanes = 4;
-            Set(spawner, "lanesCount", lanes);
+            spawner.Set("lanesCount", lanes);
 
             var cubes = Spawn(spawner, budget);
 
@@ -215,8 +204,8 @@ namespace Game.Tests
         public void SpacedRowsAlternateCellsWithRowShareOfTheBudget()
         {
             var spawner = Asset<SpacedRowsSpawner>();
-            Set(spawner, "lanesCount", 4);
-            Set(spawner, "rowsCount", 4);
+            spawner.Set("lanesCount", 4);
+            spawner.Set("rowsCount", 4);
 
             var cubes = Spawn(spawner, 100);
             var zs = cubes.Select(c => c.transform.position.z).Distinct().OrderBy(z => z).ToList();
@@ -231,11 +220,11 @@ namespace Game.Tests
 
         private static T Grid<T, R>(T grid, int lanes, int[][] cells, Func<int[], R> row) where T : class
         {
-            Set(grid, "LanesCount", lanes);
-            Set(grid, "RowsCount", cells.Length);
+            grid.Set("LanesCount", lanes);
+            grid.Set("RowsCount", cells.Length);
             var rows = Array.CreateInstance(typeof(R), cells.Length);
             for (int r = 0; r < cells.Length; r++) rows.SetValue(row(cells[r]), r);
-            return Set(grid, "Rows", rows);
+            return grid.Set("Rows", rows);
         }
 
         private static CubesPositions Positions(params int[][] cells) =>
@@ -249,8 +238,8 @@ namespace Game.Tests
         public void StaticCubesStackByHeightAndUpperFloorsFall()
         {
             var spawner = Asset<StaticCubesSpawner>();
-            Set(spawner, "cubesPositions", Positions(new[] { 1, 0, 3, 0 }, new[] { 0, 2, 0, 0 }));
-            Set(spawner, "cubesHpEasings", Easings(2));
+            spawner.Set("cubesPositions", Positions(new[] { 1, 0, 3, 0 }, new[] { 0, 2, 0, 0 }));
+            spawner.Set("cubesHpEasings", Easings(2));
 
             var cubes = Spawn(spawner, 100);
 
@@ -263,9 +252,9 @@ namespace Game.Tests
         public void MovingCubesSpawnOnlyInFilledCellsAndMoveOnlyWhenTold()
         {
             var spawner = Asset<MovingCubesSpawner>();
-            Set(spawner, "cubesPositions", Positions(new[] { 1, 1, 0, 1 }));
-            Set(spawner, "cubesHpEasings", Easings(1));
-            Set(spawner, "cubesMovements", Grid<CubesMovements, CubesMovements.RowData>(new CubesMovements(), 4,
+            spawner.Set("cubesPositions", Positions(new[] { 1, 1, 0, 1 }));
+            spawner.Set("cubesHpEasings", Easings(1));
+            spawner.Set("cubesMovements", Grid<CubesMovements, CubesMovements.RowData>(new CubesMovements(), 4,
                 new[] { new int[4] }, _ => new CubesMovements.RowData { Lanes = new[] { 1f, 0f, 2f, 0.009f } }));
 
             var cubes = Spawn(spawner, 100);
