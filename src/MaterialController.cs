@@ -1,5 +1,5 @@
 /// <summary>
-/// Named by ChangeBackgroundColorOnStageAdvance, which only keeps it; nothing creates one.
+/// Named by ChangeBackgroundColorOnStageAdvance as a field and parameter type; nothing creates one.
 /// </summary>
 public class MaterialController
 {

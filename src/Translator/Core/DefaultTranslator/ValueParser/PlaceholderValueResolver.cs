@@ -11,7 +11,8 @@ namespace Translator.Core.DefaultTranslator.ValueParser
     internal static class PlaceholderValueResolver
     {
         /// <summary>
-        /// Either value source may be null. A positional placeholder with no positional value at
+        /// The named values are null when parsing by position, the positional values when parsing
+        /// by name. A positional placeholder with no positional value at
         /// its index falls back to the named value stored under its own text ("@%1"), which is
         /// where MixedParamsBuilder puts positional values. Anything unresolved gives Nothing.
         /// </summary>
@@ -21,13 +22,13 @@ namespace Translator.Core.DefaultTranslator.ValueParser
         {
             if (placeholder.IsTranslationKey)
             {
-                return translationKeysMap == null ? Maybe<string>.Nothing : translationKeysMap.Get(placeholder.KeyName);
+                return translationKeysMap.Get(placeholder.KeyName);
             }
 
             if (placeholder.IsPositional)
             {
                 var position = placeholder.Position;
-                if (positionalValues != null && position >= 0 && position < positionalValues.Count)
+                if (positionalValues != null && position < positionalValues.Count)
                 {
                     return AsText(positionalValues[position]);
                 }
@@ -52,12 +53,9 @@ namespace Translator.Core.DefaultTranslator.ValueParser
             return value.HasValue ? AsText(value.Value) : Maybe<string>.Nothing;
         }
 
-        /// <summary>
-        /// A null value counts as missing.
-        /// </summary>
         private static Maybe<string> AsText(object value)
         {
-            return value == null ? Maybe<string>.Nothing : value.ToString().ToMaybe();
+            return value.ToString().ToMaybe();
         }
     }
 }
