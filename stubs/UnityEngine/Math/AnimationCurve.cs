@@ -31,15 +31,6 @@ namespace UnityEngine
             get => (Keyframe[])m_Curve.Clone();
             set { m_Curve = (Keyframe[])(value ?? new Keyframe[0]).Clone(); Array.Sort(m_Curve, (a, b) => a.time.CompareTo(b.time)); }
         }
-        public int length => m_Curve.Length;
-        public Keyframe this[int index] => m_Curve[index];
-
-        public int AddKey(float time, float value) => AddKey(new Keyframe(time, value));
-        public int AddKey(Keyframe key)
-        {
-            var k = keys; Array.Resize(ref k, k.Length + 1); k[k.Length - 1] = key; keys = k;
-            return Array.IndexOf(m_Curve, key);
-        }
 
         public float Evaluate(float time)
         {
