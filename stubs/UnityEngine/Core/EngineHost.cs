@@ -66,7 +66,7 @@ namespace UnityEngine
             scenes.Clear();
             SceneManager.activeName = SceneManager.pendingLoad = null;
             Resources.Cache.Clear();
-            AudioListener.volume = 1f; AudioListener.pause = false;
+            AudioListener.volume = 1f;
             RenderTexture.active = null;
         }
 
@@ -108,11 +108,10 @@ namespace UnityEngine
             {
                 downPending = movePending = false;
                 touchLive = true;
-                touch = new Touch { fingerId = 0, position = pendingPos, deltaPosition = Vector2.zero, phase = TouchPhase.Began, tapCount = 1 };
+                touch = new Touch { fingerId = 0, position = pendingPos, phase = TouchPhase.Began };
             }
             else if (touchLive)
             {
-                touch.deltaPosition = pendingPos - touch.position;
                 touch.position = pendingPos;
                 touch.phase = upPending ? TouchPhase.Ended : movePending ? TouchPhase.Moved : TouchPhase.Stationary;
                 upPending = movePending = false;

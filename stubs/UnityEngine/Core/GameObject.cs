@@ -1,7 +1,6 @@
 // Stand-in for the engine's GameObject (UnityEngine): plain, headless.
 using System;
 using System.Collections.Generic;
-using UnityEngine.SceneManagement;
 
 namespace UnityEngine
 {
@@ -33,7 +32,6 @@ namespace UnityEngine
         public bool activeSelf => active;
         public bool activeInHierarchy => active && !destroyed && (tr.parent == null || tr.parent.gameObject.activeInHierarchy);
         public bool CompareTag(string t) => tag == t;
-        public Scene scene => new Scene(dontDestroy || tr.root.gameObject.dontDestroy ? "DontDestroyOnLoad" : SceneManager.activeName);
 
         public void SetActive(bool value)
         {
@@ -51,12 +49,11 @@ namespace UnityEngine
         public Component AddComponent(Type type)
         {
             foreach (RequireComponent r in type.GetCustomAttributes(typeof(RequireComponent), true))
-                foreach (var req in new[] { r.m_Type0, r.m_Type1, r.m_Type2 })
-                    if (req != null && GetComponent(req) == null)
-                    {
-                        if (req == typeof(RectTransform) && !(tr is RectTransform)) RectTransform.Upgrade(this);
-                        else AddComponent(req);
-                    }
+                if (r.m_Type0 != null && GetComponent(r.m_Type0) == null)
+                {
+                    if (r.m_Type0 == typeof(RectTransform) && !(tr is RectTransform)) RectTransform.Upgrade(this);
+                    else AddComponent(r.m_Type0);
+                }
             if (type == typeof(RectTransform))
             {
                 if (!(tr is RectTransform)) RectTransform.Upgrade(this);
@@ -73,13 +70,6 @@ namespace UnityEngine
         {
             foreach (var c in components) if (!c.destroyed && type.IsInstanceOfType(c)) return c;
             return null;
-        }
-        public bool TryGetComponent<T>(out T component) { component = GetComponent<T>(); return component != null; }
-        public T[] GetComponents<T>()
-        {
-            var list = new List<T>();
-            foreach (var c in components) if (!c.destroyed && c is T x) list.Add(x);
-            return list.ToArray();
         }
 
         public T GetComponentInChildren<T>(bool includeInactive = false) => (T)(object)GetComponentInChildren(typeof(T), includeInactive);
@@ -114,13 +104,6 @@ namespace UnityEngine
                 if (c != null) return c;
             }
             return null;
-        }
-        public T[] GetComponentsInParent<T>()
-        {
-            var list = new List<T>();
-            for (var t = tr; t != null; t = t.parent)
-                foreach (var c in t.gameObject.components) if (!c.destroyed && c is T x) list.Add(x);
-            return list.ToArray();
         }
     }
 }

@@ -37,18 +37,15 @@ namespace UnityEngine
         }
     }
 
-    public enum ForceMode { Force = 0, Acceleration = 5, Impulse = 1, VelocityChange = 2 }
+    public enum ForceMode { Force = 0, Acceleration = 5 }
 
     // Holds its settings only: the stand-in simulates no dynamics (bodies do not move on their own).
     public class Rigidbody : Component
     {
         [SerializeField] bool m_UseGravity = true;
         [SerializeField] bool m_IsKinematic;
-        [SerializeField] float m_Mass = 1f;
         public bool useGravity { get => m_UseGravity; set => m_UseGravity = value; }
         public bool isKinematic { get => m_IsKinematic; set => m_IsKinematic = value; }
-        public float mass { get => m_Mass; set => m_Mass = value; }
-        public Vector3 velocity { get; set; }
         public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force) { }
     }
 
@@ -57,17 +54,10 @@ namespace UnityEngine
         public Vector3 point { get; set; }
         public float distance { get; set; }
         public Collider collider { get; set; }
-        public Transform transform => collider?.transform;
-        public Rigidbody rigidbody => collider?.attachedRigidbody;
     }
 
     public struct LayerMask
     {
-        int mask;
-        public int value { get => mask; set => mask = value; }
-        public static implicit operator int(LayerMask m) => m.mask;
-        public static implicit operator LayerMask(int i) => new LayerMask { mask = i };
-
         internal static readonly string[] Names = new string[32];
         internal static void ResetNames()
         {
@@ -169,10 +159,6 @@ namespace UnityEngine
             hitInfo = hits.Length > 0 ? hits[0] : default;
             return hits.Length > 0;
         }
-        public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers) =>
-            Raycast(origin, direction, out _, maxDistance, layerMask);
-        public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers) =>
-            Raycast(ray.origin, ray.direction, out hitInfo, maxDistance, layerMask);
         public static RaycastHit[] RaycastAll(Ray ray, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers) =>
             RaycastAll(ray.origin, ray.direction, maxDistance, layerMask);
 

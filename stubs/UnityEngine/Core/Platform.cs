@@ -10,17 +10,15 @@ namespace UnityEngine
         Afrikaans, Arabic, Basque, Belarusian, Bulgarian, Catalan, Chinese, Czech, Danish, Dutch, English, Estonian,
         Faroese, Finnish, French, German, Greek, Hebrew, Hungarian, Icelandic, Indonesian, Italian, Japanese, Korean,
         Latvian, Lithuanian, Norwegian, Polish, Portuguese, Romanian, Russian, SerboCroatian, Slovak, Slovenian,
-        Spanish, Swedish, Thai, Turkish, Ukrainian, Vietnamese, ChineseSimplified, ChineseTraditional, Unknown
+        Spanish, Swedish, Thai, Turkish, Ukrainian, Vietnamese, ChineseSimplified, ChineseTraditional
     }
 
-    public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
-    public enum RuntimePlatform { Android = 11, IPhonePlayer = 8, LinuxPlayer = 13 }
+    public enum NetworkReachability { NotReachable, ReachableViaLocalAreaNetwork }
 
     public static class Application
     {
         public static string persistentDataPath { get { Directory.CreateDirectory(EngineHost.PersistentDataPath); return EngineHost.PersistentDataPath; } }
         public static string version => "1.0";
-        public static RuntimePlatform platform => RuntimePlatform.LinuxPlayer;
         public static int targetFrameRate { get; set; } = -1;
         public static NetworkReachability internetReachability => EngineHost.Reachability;
         public static void OpenURL(string url) => EngineHost.Output?.Invoke("[OpenURL] " + url);
@@ -51,26 +49,19 @@ namespace UnityEngine
     {
         public int fingerId { get; set; }
         public Vector2 position { get; set; }
-        public Vector2 deltaPosition { get; set; }
         public TouchPhase phase { get; set; }
-        public int tapCount { get; set; }
     }
 
     public enum KeyCode
     {
-        None = 0, Backspace = 8, Tab = 9, Return = 13, Escape = 27, Space = 32,
-        Alpha0 = 48, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
-        A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
-        UpArrow = 273, DownArrow, RightArrow, LeftArrow, Mouse0 = 323
+        Escape = 27
     }
 
     public static class Input
     {
         public static Touch[] touches => EngineHost.touchLive ? new[] { EngineHost.touch } : new Touch[0];
         public static int touchCount => EngineHost.touchLive ? 1 : 0;
-        public static Vector3 mousePosition => EngineHost.touch.position;
         public static bool GetMouseButtonDown(int button) => button == 0 && EngineHost.touchLive && EngineHost.touch.phase == TouchPhase.Began;
-        public static bool GetMouseButton(int button) => button == 0 && EngineHost.touchLive && EngineHost.touch.phase != TouchPhase.Ended;
         public static bool GetKeyDown(KeyCode key) => EngineHost.keysDown.Contains(key);
     }
 
@@ -78,13 +69,8 @@ namespace UnityEngine
     {
         public static bool isDebugBuild => EngineHost.DebugBuild;
         public static void Log(object message) => EngineHost.Output?.Invoke("[Log] " + message);
-        public static void Log(object message, Object context) => Log(message);
         public static void LogWarning(object message) => EngineHost.Output?.Invoke("[Warning] " + message);
-        public static void LogWarning(object message, Object context) => LogWarning(message);
         public static void LogError(object message) => EngineHost.Output?.Invoke("[Error] " + message);
-        public static void LogError(object message, Object context) => LogError(message);
-        public static void LogException(Exception exception) => EngineHost.LogException(exception);
-        public static void DrawRay(Vector3 start, Vector3 dir) { }
         public static void DrawRay(Vector3 start, Vector3 dir, Color color, float duration = 0f) { }
         public static void Break() { }
     }

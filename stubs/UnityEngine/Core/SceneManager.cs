@@ -1,6 +1,4 @@
 // Stand-in for the engine's scene management (UnityEngine.SceneManagement): scenes are builders the host registers.
-using System.Collections.Generic;
-
 namespace UnityEngine.SceneManagement
 {
     public struct Scene
@@ -32,7 +30,6 @@ namespace UnityEngine.SceneManagement
             }
             pendingLoad = sceneName;
         }
-        public static void LoadScene(int sceneBuildIndex) => LoadScene(new List<string>(EngineHost.scenes.Keys)[sceneBuildIndex]);
     }
 }
 

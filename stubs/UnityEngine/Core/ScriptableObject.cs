@@ -9,7 +9,6 @@ namespace UnityEngine
 {
     public interface ISerializationCallbackReceiver
     {
-        void OnBeforeSerialize();
         void OnAfterDeserialize();
     }
 
@@ -33,7 +32,6 @@ namespace UnityEngine
         public TextAsset() : this("") { }
         public TextAsset(string text) { content = text ?? ""; }
         public string text => content;
-        public override string ToString() => content;
     }
 
     public static class Resources
@@ -41,7 +39,6 @@ namespace UnityEngine
         internal static readonly Dictionary<string, Object> Cache = new Dictionary<string, Object>();
 
         public static T Load<T>(string path) where T : Object => (T)Load(path, typeof(T));
-        public static Object Load(string path) => Load(path, typeof(Object));
         public static Object Load(string path, Type type)
         {
             string key = type.FullName + ":" + path;
