@@ -22,12 +22,6 @@ namespace Functional.Maybe
 
         public bool Equals(Maybe<T> other) =>
             HasValue == other.HasValue && (!HasValue || EqualityComparer<T>.Default.Equals(value, other.value));
-
-        public override bool Equals(object obj) => obj is Maybe<T> other && Equals(other);
-        public override int GetHashCode() => HasValue ? EqualityComparer<T>.Default.GetHashCode(value) ^ 1 : 0;
-        public static bool operator ==(Maybe<T> a, Maybe<T> b) => a.Equals(b);
-        public static bool operator !=(Maybe<T> a, Maybe<T> b) => !a.Equals(b);
-        public override string ToString() => HasValue ? "Just(" + value + ")" : "Nothing";
     }
 
     // Plain-function form, used through `using static Functional.Maybe.MaybeConvertions`.
@@ -63,6 +57,5 @@ namespace Functional.Maybe
     public static class MaybeReturns
     {
         public static T OrElse<T>(this Maybe<T> maybe, Func<T> orElse) => maybe.HasValue ? maybe.Value : orElse();
-        public static T OrElse<T>(this Maybe<T> maybe, T orElse) => maybe.HasValue ? maybe.Value : orElse;
     }
 }

@@ -60,7 +60,7 @@ namespace VoxelBusters.NativePlugins
         }
     }
 
-    public enum eShareResult { CLOSED, COMPLETED }
+    public enum eShareResult { COMPLETED }
 
     public class ShareSheet
     {
@@ -88,7 +88,7 @@ namespace VoxelBusters.NativePlugins
 
 namespace VoxelBusters.NativePlugins.GameServices
 {
-    public enum eLeaderboardTimeScope { TODAY, WEEK, ALL_TIME }
+    public enum eLeaderboardTimeScope { ALL_TIME }
 
     public class GameServicesBinding
     {

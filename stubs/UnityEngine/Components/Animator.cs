@@ -48,13 +48,6 @@ namespace UnityEngine
             return null;
         }
 
-        public T[] GetBehaviours<T>() where T : StateMachineBehaviour
-        {
-            var r = new List<T>();
-            foreach (var b in Behaviours()) if (b is T t) r.Add(t);
-            return r.ToArray();
-        }
-
         public void SetTrigger(string name)
         {
             if (!triggers.Contains(name)) triggers.Add(name);

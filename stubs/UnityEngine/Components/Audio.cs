@@ -4,18 +4,14 @@ namespace UnityEngine
     public class AudioClip : Object
     {
         [SerializeField] int m_Samples;
-        [SerializeField] int m_Channels;
         [SerializeField] int m_Frequency;
 
         AudioClip() { }
 
-        public int samples => m_Samples;
-        public int channels => m_Channels;
-        public int frequency => m_Frequency;
         public float length => m_Frequency > 0 ? (float)m_Samples / m_Frequency : 0f;
 
         public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream) =>
-            new AudioClip { name = name, m_Samples = lengthSamples, m_Channels = channels, m_Frequency = frequency };
+            new AudioClip { name = name, m_Samples = lengthSamples, m_Frequency = frequency };
     }
 
     public class AudioSource : Behaviour

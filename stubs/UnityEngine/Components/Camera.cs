@@ -10,7 +10,6 @@ namespace UnityEngine
         public bool allowHDR = true;
         public Color backgroundColor = new Color(0.19215687f, 0.3019608f, 0.4745098f, 0f);
         public RenderTexture targetTexture;
-        float aspectOverride = -1f;
 
         // First enabled camera on an active object tagged "MainCamera".
         public static Camera main
@@ -25,11 +24,7 @@ namespace UnityEngine
 
         public int pixelWidth => targetTexture != null ? targetTexture.width : Screen.width;
         public int pixelHeight => targetTexture != null ? targetTexture.height : Screen.height;
-        public float aspect
-        {
-            get => aspectOverride > 0f ? aspectOverride : (float)pixelWidth / pixelHeight;
-            set => aspectOverride = value;
-        }
+        public float aspect => (float)pixelWidth / pixelHeight;
 
         // Draws nothing: the target (or the screen) is cleared to the background colour.
         public void Render()

@@ -8,7 +8,6 @@ namespace UnityEngine
         [SerializeField] float m_Duration = 5f;
         [SerializeField] bool m_Loop = true;
         [SerializeField] MinMaxGradient m_StartColor = new MinMaxGradient(Color.white);
-        [SerializeField] bool m_ColorOverLifetimeEnabled;
         [SerializeField] MinMaxGradient m_ColorOverLifetime = new MinMaxGradient(new Gradient());
         [NonSerialized] bool playing;
         [NonSerialized] float elapsed;
@@ -18,7 +17,6 @@ namespace UnityEngine
 
         // Plays main.duration of scaled time, forever when main.loop.
         public bool isPlaying => playing && (m_Loop || elapsed < m_Duration);
-        public float time => elapsed;
 
         public void Play() => Play(true);
         public void Play(bool withChildren)
@@ -63,29 +61,23 @@ namespace UnityEngine
         {
             readonly ParticleSystem ps;
             internal ColorOverLifetimeModule(ParticleSystem ps) { this.ps = ps; }
-            public bool enabled { get => ps.m_ColorOverLifetimeEnabled; set => ps.m_ColorOverLifetimeEnabled = value; }
             public MinMaxGradient color { get => ps.m_ColorOverLifetime; set => ps.m_ColorOverLifetime = value; }
         }
 
         [Serializable]
         public struct MinMaxGradient
         {
-            [SerializeField] ParticleSystemGradientMode m_Mode;
             [SerializeField] Color m_Color;
             [SerializeField] Gradient m_Gradient;
 
-            public MinMaxGradient(Color color) { m_Mode = ParticleSystemGradientMode.Color; m_Color = color; m_Gradient = null; }
-            public MinMaxGradient(Gradient gradient) { m_Mode = ParticleSystemGradientMode.Gradient; m_Color = Color.white; m_Gradient = gradient; }
+            public MinMaxGradient(Color color) { m_Color = color; m_Gradient = null; }
+            public MinMaxGradient(Gradient gradient) { m_Color = Color.white; m_Gradient = gradient; }
 
-            public ParticleSystemGradientMode mode { get => m_Mode; set => m_Mode = value; }
-            public Color color { get => m_Color; set => m_Color = value; }
-            public Gradient gradient { get => m_Gradient; set => m_Gradient = value; }
-            public Color Evaluate(float time) => m_Mode == ParticleSystemGradientMode.Gradient && m_Gradient != null ? m_Gradient.Evaluate(time) : m_Color;
+            public Color color => m_Color;
+            public Gradient gradient => m_Gradient;
 
             public static implicit operator MinMaxGradient(Color color) => new MinMaxGradient(color);
             public static implicit operator MinMaxGradient(Gradient gradient) => new MinMaxGradient(gradient);
         }
     }
-
-    public enum ParticleSystemGradientMode { Color, Gradient, TwoColors, TwoGradients, RandomColor }
 }

@@ -11,21 +11,17 @@ namespace UnityEngine
     // A property bag: colours, floats and texture offsets, keyed by property name.
     public class Material : Object
     {
-        [SerializeField] Shader m_Shader;
         [SerializeField] List<string> m_Keys = new List<string>();
         [SerializeField] List<Vector4> m_Values = new List<Vector4>();
 
         Material() { }
-        public Material(Shader shader) { m_Shader = shader; name = shader != null ? shader.name : ""; }
+        public Material(Shader shader) { name = shader != null ? shader.name : ""; }
         public Material(Material source)
         {
-            m_Shader = source.m_Shader;
             name = source.name;
             m_Keys.AddRange(source.m_Keys);
             m_Values.AddRange(source.m_Values);
         }
-
-        public Shader shader { get => m_Shader; set => m_Shader = value; }
 
         bool TryGet(string key, out Vector4 v)
         {
@@ -43,13 +39,10 @@ namespace UnityEngine
         public void SetColor(string name, Color value) => Set("c" + name, value);
         public Vector2 GetTextureOffset(string name) => TryGet("o" + name, out var v) ? (Vector2)v : Vector2.zero;
         public void SetTextureOffset(string name, Vector2 value) => Set("o" + name, value);
-
-        public Color color { get => TryGet("c_Color", out var v) ? (Color)v : Color.white; set => SetColor("_Color", value); }
     }
 
     public class Mesh : Object
     {
-        [SerializeField] List<Vector3> m_Vertices = new List<Vector3>();
         [SerializeField] List<Vector2> m_UV = new List<Vector2>();
 
         public Mesh() { }
@@ -57,7 +50,7 @@ namespace UnityEngine
         public void GetUVs(int channel, List<Vector2> uvs) { uvs.Clear(); if (channel == 0) uvs.AddRange(m_UV); }
         public void SetUVs(int channel, List<Vector2> uvs) { if (channel == 0) m_UV = new List<Vector2>(uvs); }
 
-        internal Mesh Copy() => new Mesh { name = name + " Instance", m_Vertices = new List<Vector3>(m_Vertices), m_UV = new List<Vector2>(m_UV) };
+        internal Mesh Copy() => new Mesh { name = name + " Instance", m_UV = new List<Vector2>(m_UV) };
     }
 
     public class MeshFilter : Component
@@ -74,7 +67,6 @@ namespace UnityEngine
                 if (m_Mesh != null && !ReferenceEquals(m_Mesh, instance)) m_Mesh = instance = m_Mesh.Copy();
                 return m_Mesh;
             }
-            set => m_Mesh = instance = value;
         }
     }
 
@@ -84,14 +76,14 @@ namespace UnityEngine
         [SerializeField] Material[] m_Materials = new Material[0];
         [System.NonSerialized] Material[] instances = new Material[0];
 
-        public bool enabled { get => m_Enabled; set => m_Enabled = value; }
+        public bool enabled => m_Enabled;
 
         public Material sharedMaterial
         {
             get => m_Materials.Length > 0 ? m_Materials[0] : null;
             set { if (m_Materials.Length == 0) m_Materials = new Material[1]; m_Materials[0] = value; }
         }
-        public Material[] sharedMaterials { get => (Material[])m_Materials.Clone(); set => m_Materials = (Material[])value.Clone(); }
+        public Material[] sharedMaterials => (Material[])m_Materials.Clone();
 
         // Reading material(s) gives this renderer its own copies, as the engine does.
         public Material material { get => Instance(0); set => sharedMaterial = value; }
@@ -103,7 +95,6 @@ namespace UnityEngine
                 for (int i = 0; i < r.Length; i++) r[i] = Instance(i);
                 return r;
             }
-            set => sharedMaterials = value;
         }
 
         Material Instance(int i)
@@ -120,18 +111,13 @@ namespace UnityEngine
 
     public class Sprite : Object
     {
-        public Texture2D texture { get; private set; }
-        public Rect rect { get; private set; }
-        public Vector2 pivot { get; private set; }
-
         Sprite() { }
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) =>
-            new Sprite { texture = texture, rect = rect, pivot = pivot };
+            new Sprite();
     }
 
     public static class StaticBatchingUtility
     {
         public static void Combine(GameObject staticBatchRoot) { }
-        public static void Combine(GameObject[] gos, GameObject staticBatchRoot) { }
     }
 }

@@ -1,7 +1,7 @@
 // Stand-in for the engine's Texture, RenderTexture and Texture2D (UnityEngine): one colour per render target, pixels read back.
 namespace UnityEngine
 {
-    public enum TextureFormat { Alpha8 = 1, RGB24 = 3, RGBA32 = 4, ARGB32 = 5 }
+    public enum TextureFormat { RGB24 = 3, RGBA32 = 4 }
 
     public class Texture : Object
     {
@@ -12,12 +12,10 @@ namespace UnityEngine
     public class RenderTexture : Texture
     {
         public static RenderTexture active { get; set; }
-        public int depth { get; }
         // What was last rendered into it (a camera clears it to its background colour).
         internal Color color = Color.clear;
 
-        public RenderTexture(int width, int height, int depth) { this.width = width; this.height = height; this.depth = depth; }
-        public RenderTexture(int width, int height) : this(width, height, 0) { }
+        public RenderTexture(int width, int height, int depth) { this.width = width; this.height = height; }
     }
 
     public class Texture2D : Texture
