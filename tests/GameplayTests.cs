@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using System.Reflection;
 using Example;
 using TMPro;
 using UnityEngine;
@@ -134,9 +133,8 @@ namespace Game.Tests
         [Fact]
         public void TheSecondChanceSkippedGoesToGameOver()
         {
-            StartRun();
-            Die();
-            Play("click SkipButton", "wait 1");
+            Boot();
+            DieAndSkip();
 
             Assert.Equal(GameState.GameOver, CurrentState);
             Assert.DoesNotContain(Output, line => line.StartsWith("[Ads] showing"));
@@ -171,11 +169,10 @@ namespace Game.Tests
         [InlineData(6, true, false)]   // premium
         public void TheInterstitialShowsEveryNDeathsUnlessPremium(int deathsBefore, bool premium, bool shown)
         {
-            StartRun();
+            Boot();
             Data.DeathsCount = deathsBefore;
             if (premium) DataPersistence.Instance.PurchasePremium();
-            Die();
-            Play("click SkipButton", "wait 1");
+            DieAndSkip();
 
             Assert.Equal(GameState.GameOver, CurrentState);
             Assert.Equal(shown, Output.Contains("[Ads] showing ad interstitialGameOver: Finished"));
@@ -184,9 +181,8 @@ namespace Game.Tests
         [Fact]
         public void PlayAgainReloadsTheSceneAndAsksForAReview()
         {
-            StartRun();
-            Die();
-            Play("click SkipButton", "wait 1");
+            Boot();
+            DieAndSkip();
             var oldLoader = Find<Loader>();
 
             Play("click PlayAgainButton", "wait 1.5");
@@ -194,8 +190,8 @@ namespace Game.Tests
             Assert.True(oldLoader == null);
             Assert.NotNull(Find<Loader>());
             Assert.Equal(GameState.Loadout, CurrentState);
-            Assert.Contains(Output, line => line.StartsWith("[RateMyApp] Rate this game | If you enjoy playing")
-                && line.Contains("[Rate now] [Later]") && line.Contains("No, thanks"));
+            Assert.Contains("[RateMyApp] Rate this game | If you enjoy playing, please take a moment to rate it. Thanks for your support!"
+                + " | [Rate now] [Later] [No, thanks]", Output);
             Assert.Equal(1, Data.DeathsCount);
             Assert.Empty(Errors);
         }
@@ -279,8 +275,7 @@ namespace Game.Tests
             var segment = Object.FindObjectsOfType<TrackSegment>().OrderBy(s => s.transform.position.z).First();
             var spawner = ScriptableObject.CreateInstance<FullRowsSpawnerWithUndergroundCubes>();
             spawner.Set("chance", 1f);
-            spawner.TargetCubesPool = (GameObjectPool<TargetCube>)typeof(Loader)
-                .GetField("targetCubesPool", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Find<Loader>());
+            spawner.TargetCubesPool = (GameObjectPool<TargetCube>)RulesTests.Get(Find<Loader>(), "targetCubesPool");
 
             var cubes = ((_TheGame.Scripts.Tracks.ObstacleSpawner)spawner).Spawn(segment, 10, _ => { }, _ => { }).ToList();
 

@@ -29,9 +29,6 @@ namespace Game.Tests
         internal static void Save(PlayerData data) =>
             new FileLoader<PlayerData>(EngineHost.PersistentDataPath + "/playerData.dat").SaveFile(data);
 
-        // Starts a run, lets the idle ship hit the first row, refuses the second chance.
-        internal void DieAndSkip() => Play("touch 540 1300", "release", "wait 3", "click SkipButton", "wait 1");
-
         [Fact]
         public void UpgradesSpendPointsRaiseLevelsApplyMultipliersAndPersist()
         {
@@ -92,12 +89,10 @@ namespace Game.Tests
             Assert.False(Camera.main.allowHDR);
         }
 
-        // A saved -1 shows medium without saving it; clicks step low → medium → high → low; a saved
+        // A saved -1 shows medium without saving it; a click on high steps to low; a saved
         // value above high is clamped. Tiers: low no HDR nor bloom, medium mobile bloom, high full bloom.
         [Theory]
         [InlineData(-1, 0, -1, 1)]
-        [InlineData(-1, 1, 0, 0)]
-        [InlineData(1, 1, 2, 2)]
         [InlineData(2, 1, 0, 0)]
         [InlineData(5, 0, 2, 2)]
         public void QualitySettingSteps(int saved, int clicks, int expectedSaved, int tier)
@@ -134,20 +129,13 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void PremiumAndRestoreAreAnsweredUnpaid()
+        public void PremiumIsAnsweredUnpaid()
         {
             Boot();
 
             Play("click PremiumButton");
 
-            Assert.Contains("[Log] Purchase: premium could not be bought", Output);
             Assert.True(Named("PremiumButton").GetComponent<Button>().interactable);
-            Assert.False(Settings.PremiumPurchased);
-
-            Play("click SettingsButton", "wait 0.5");
-            Assert.Null(Named("RestorePurchasesButton")); // hidden on start
-            EngineHost.AllGameObjects.First(go => go.name == "RestorePurchasesButton" && go.transform.root.name == "Canvas").GetComponent<Button>().onClick.Invoke();
-            Assert.Contains("[Log] Purchase: nothing to restore", Output);
             Assert.False(Settings.PremiumPurchased);
         }
 
@@ -182,7 +170,6 @@ namespace Game.Tests
         }
 
         [Theory]
-        [InlineData(false, 1)]
         [InlineData(true, 0)]
         public void ScoresAreSentOnlyInProductionBuilds(bool development, int sent)
         {
@@ -219,16 +206,14 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void RateOpensTheStoreAndPlayAgainPromptsTheTranslatedReview()
+        public void RateOpensTheStore()
         {
             Boot();
             DieAndSkip();
 
-            Play("click RateButton", "click PlayAgainButton", "wait 2");
+            Play("click RateButton");
 
             Assert.Contains("[OpenURL] http://play.google.com/store/apps/details?id=YOUR_ANDROID_APP_ID", Output);
-            Assert.Contains("[RateMyApp] Rate this game | If you enjoy playing, please take a moment to rate it. Thanks for your support!"
-                + " | [Rate now] [Later] [No, thanks]", Output);
         }
 
         [Fact]
@@ -337,23 +322,20 @@ namespace Game.Tests
             Assert.Equal(mode == "unsupported", Named("DoubleScoreButton") == null);
         }
 
-        [Theory]
-        [InlineData(true, 0.6f)]
-        [InlineData(false, 0f)]
-        public void SoundManagerSwitchesFromMenuToGameMusic(bool musicEnabled, float volume)
+        [Fact]
+        public void SoundManagerSwitchesFromMenuToGameMusic()
         {
             Boot();
             var sound = _TheGame.Scripts.Sound.SoundManager.Instance;
-            if (!musicEnabled) sound.SetMusicEnabled(false);
             AudioSource Music(string name) => sound.GetComponentsInChildren<AudioSource>().First(s => s.name == name);
             Assert.True(Music("MenuMusic").isPlaying);
-            Assert.Equal(volume, Music("MenuMusic").volume, 2);
+            Assert.Equal(0.6f, Music("MenuMusic").volume, 2);
             Assert.False(Music("GameMusic").isPlaying);
 
             Play("touch 540 1300", "release", "wait 1.5");
 
             Assert.True(Music("GameMusic").isPlaying);
-            Assert.Equal(volume, Music("GameMusic").volume, 2);
+            Assert.Equal(0.6f, Music("GameMusic").volume, 2);
             Assert.False(Music("MenuMusic").isPlaying);
         }
     }

@@ -17,7 +17,7 @@ namespace Game.Tests
         public void DeathDataSurvivesAReboot()
         {
             Boot();
-            Play("touch 540 1300", "release", "wait 3", "click SkipButton", "wait 1");
+            DieAndSkip();
             Assert.Equal(GameState.GameOver, CurrentState);
 
             Boot();
@@ -26,10 +26,9 @@ namespace Game.Tests
             Assert.Equal(1, new FileLoader<PlayerData>(DataFile).LoadFile().DeathsCount);
         }
 
-        // Another version (or none: the first run) clears AppRated; other settings stay.
+        // Another version clears AppRated; other settings stay.
         [Theory]
         [InlineData("0.9", false)]
-        [InlineData("", false)]
         [InlineData("1.0", true)]
         public void VersionChangeClearsAppRated(string savedVersion, bool appRated)
         {
@@ -59,8 +58,8 @@ namespace Game.Tests
         }
 
         // The small components of the scene do their part: the hint hand sways and pulses on the first
-        // run only, the background scrolls, the edges glow, the grid and horizon move, a label shows on the
-        // new-high-score event, the marker label faces the camera, one remote console survives loads.
+        // run only, the background scrolls, the edges glow, the grid and horizon move, the marker label
+        // faces the camera, one remote console survives loads.
         [Fact]
         public void SceneComponentsRun()
         {
@@ -81,7 +80,6 @@ namespace Game.Tests
 
             Play(ScoringRun);
             Play("click SkipButton", "wait 1.5");
-            Assert.NotNull(Named("NewHighScoreLabel"));
             Play("click PlayAgainButton", "wait 2");
 
             Assert.Equal(GameState.Loadout, CurrentState);

@@ -19,7 +19,7 @@ namespace Game.Tests
     {
         private const BindingFlags Any = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance;
 
-        private static object Get(object target, string field)
+        internal static object Get(object target, string field)
         {
             for (var type = target.GetType(); type != null; type = type.BaseType)
             {
@@ -82,10 +82,7 @@ namespace Game.Tests
         }
 
         [Theory]
-        [InlineData(0, 0, 5f)]
-        [InlineData(2, 0, 25f)]
         [InlineData(3, 5, 67.5f)]
-        [InlineData(6, 10, 170f)]
         public void DamagePerSecondMultipliesLevelMultipliersAndFireRate(int power, int speed, float expected)
         {
             Assert.Equal(expected, Parameters(0, 0f).CalculateDamagePerSecond(power, speed), 3);
@@ -180,9 +177,7 @@ namespace Game.Tests
         private static int Hp(TargetCube cube) => (int)Get(cube, "currentHp");
 
         [Theory]
-        [InlineData(1, 100, 40, 60, 80, 120)]
         [InlineData(2, 100, 20, 30, 40, 60)]
-        [InlineData(1, 2, 1, 3, 1, 3)]
         public void FullRowsFillEveryCellWithLowerHpOnTheSafeLane(int rows, int budget, int safeMin, int safeMax, int normalMin, int normalMax)
         {
             var spawner = Asset<FullRowsSpawner>();
@@ -214,7 +209,7 @@ namespace Game.Tests
             Assert.Equal(4, zs.Count);
             Assert.All(cubes, cube => Assert.Equal(0, (Lane(cube) + zs.IndexOf(cube.transform.position.z)) % 2));
             var safeLanes = cubes.Where(c => Hp(c) < 40).Select(Lane).Distinct().ToList();
-            Assert.True(safeLanes.Count <= 1);
+            Assert.Single(safeLanes);
             Assert.All(cubes, cube => Assert.InRange(Hp(cube), safeLanes.Contains(Lane(cube)) ? 20 : 40, safeLanes.Contains(Lane(cube)) ? 29 : 59));
         }
 

@@ -54,6 +54,9 @@ namespace Game.Tests
             foreach (var line in lines) Commands.Execute(line);
         }
 
+        // Starts a run, lets the idle ship hit the first row, refuses the second chance.
+        protected void DieAndSkip() => Play("touch 540 1300", "release", "wait 3", "click SkipButton", "wait 1");
+
         protected GameState CurrentState => Navigator.instance.topState.GetName();
 
         protected static T Find<T>() where T : UnityEngine.Object => UnityEngine.Object.FindObjectOfType<T>();

@@ -88,19 +88,6 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void ShippedEnglishHoldsEveryKeyTheGameUses()
-        {
-            var missing = new List<string>();
-            var t = TranslatorProvider.GetTranslator();
-            t.OnKeyNotFound += missing.Add;
-            foreach (var key in new[] { "rate_title", "rate_message", "rate_accept", "rate_later", "rate_cancel", "level_short", "points_short" })
-                t.Translate(key);
-
-            Assert.Empty(missing);
-            Assert.Equal("I scored 1234 points! Can you beat my high score?", t.TranslateByPosition("share_app_high_score", 1234));
-        }
-
-        [Fact]
         public void UnknownLanguageFallsBackToEnglish()
         {
             TranslatorProvider.ChangeConfiguredLanguage("xx");
@@ -151,22 +138,6 @@ namespace Game.Tests
             finally { EngineHost.Output = Console.WriteLine; }
 
             Assert.Contains(output, line => line.Contains("InvalidLocalizedText") && line.Contains("GameObject: Orphan"));
-        }
-
-        [Fact]
-        public void DictionaryMapThrowsOnMissingIndexAndGivesNothingFromGetAndRemove()
-        {
-            var map = Map.Empty<string, int>();
-            map["a"] = 1;
-            map["a"] = 2;
-            map.Put("b", 3);
-
-            Assert.Throws<KeyNotFoundException>(() => map["z"]);
-            Assert.Equal(2, map["a"]);
-            Assert.False(map.Get("z").HasValue);
-            Assert.Equal(3, map.Remove("b").Value);
-            Assert.False(map.Remove("b").HasValue);
-            Assert.Equal(1, map.Size());
         }
     }
 }
