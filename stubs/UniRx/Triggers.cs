@@ -68,20 +68,12 @@ namespace UniRx.Triggers
     {
         public class OnStateMachineInfo
         {
-            public Animator Animator { get; }
-            public int StateMachinePathHash { get; }
-
-            public OnStateMachineInfo(Animator animator, int stateMachinePathHash)
-            {
-                Animator = animator;
-                StateMachinePathHash = stateMachinePathHash;
-            }
         }
 
         [NonSerialized] private Subject<OnStateMachineInfo> onExit;
 
         public override void OnStateMachineExit(Animator animator, int stateMachinePathHash) =>
-            onExit?.OnNext(new OnStateMachineInfo(animator, stateMachinePathHash));
+            onExit?.OnNext(new OnStateMachineInfo());
 
         public IObservable<OnStateMachineInfo> OnStateMachineExitAsObservable() => onExit ??= new Subject<OnStateMachineInfo>();
     }

@@ -54,6 +54,5 @@ namespace UnityEngine
     {
         static float s_Volume = 1f;
         public static float volume { get => s_Volume; set => s_Volume = Mathf.Clamp01(value); }
-        public static bool pause { get; set; }
     }
 }

@@ -21,8 +21,8 @@ namespace UnityEngine
         public override int GetHashCode() => id;
         public override string ToString() => Dead(this) ? "null" : $"{name} ({GetType().FullName})";
 
-        public static Object Instantiate(Object original) => Serializer.Instantiate(original, null, false);
-        public static Object Instantiate(Object original, Transform parent) => Serializer.Instantiate(original, parent, false);
+        public static Object Instantiate(Object original) => Serializer.Instantiate(original, null);
+        public static Object Instantiate(Object original, Transform parent) => Serializer.Instantiate(original, parent);
         public static T Instantiate<T>(T original) where T : Object => (T)Instantiate((Object)original);
         public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Instantiate((Object)original, parent);
 

@@ -131,7 +131,7 @@ namespace UnityEngine
             return result;
         }
 
-        internal static Object Instantiate(Object original, Transform parent, bool worldSpace)
+        internal static Object Instantiate(Object original, Transform parent)
         {
             if (original == null) throw new ArgumentException("The Object you want to instantiate is null.");
             var rootGo = original as GameObject ?? (original as Component)?.gameObject;
@@ -158,7 +158,6 @@ namespace UnityEngine
             {
                 ct.parentT = parent;
                 parent.children.Add(ct);
-                if (worldSpace) { ct.position = ot.position; ct.rotation = ot.rotation; }
             }
             else { ct.localPos = ot.position; ct.localRot = ot.rotation; }
             if (clone.activeInHierarchy) EngineHost.Activate(clone);
