@@ -12,9 +12,9 @@ namespace Translator.Core.DefaultTranslator.ValueParser
     {
         /// <summary>
         /// The named values are null when parsing by position, the positional values when parsing
-        /// by name. A positional placeholder with no positional value at
-        /// its index falls back to the named value stored under its own text ("@%1"), which is
-        /// where MixedParamsBuilder puts positional values. Anything unresolved gives Nothing.
+        /// by name. A positional placeholder with no positional value at its index falls back to
+        /// the named value stored under its own text ("@%1"), which is where MixedParamsBuilder
+        /// puts positional values. Anything unresolved gives Nothing.
         /// </summary>
         public static Maybe<string> GetValueForPlaceholder(Placeholder placeholder,
             Map<string, string> translationKeysMap, Map<string, object> namedValuesMap,
