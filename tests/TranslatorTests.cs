@@ -51,6 +51,10 @@ namespace Game.Tests
         {
             Assert.Equal("Hi Bo, Captain Bo", translator.TranslateByName("named", Named("name", "Bo")));
             Assert.Equal("Hi {name}, Captain {name}", translator.TranslateByName("named", Map.Empty<string, object>()));
+            // A value holding its own placeholder ends the parsing instead of hanging it.
+            var parsing = System.Threading.Tasks.Task.Run(() => translator.TranslateByName("named", Named("name", "{name}")));
+            Assert.True(parsing.Wait(5000));
+            Assert.Equal("Hi {name}, Captain {name}", parsing.Result);
         }
 
         [Fact]

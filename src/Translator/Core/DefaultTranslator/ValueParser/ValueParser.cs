@@ -21,6 +21,7 @@ namespace Translator.Core.DefaultTranslator.ValueParser
         private const string NameGroupName = "name";
         private const string TranslationKeyIndicator = "#";
         private const string missingValueFlag = "+++--->>>MissingValue:";
+        private const int MaxPasses = 10;
 
         /// <summary>
         /// Names hold no whitespace or braces, so "{a b}" and "{{x}}" are left as plain text.
@@ -54,6 +55,7 @@ namespace Translator.Core.DefaultTranslator.ValueParser
             // earlier matches in the buffer.
             var matches = placeholderRegex.Matches(buffer.ToString());
             var matchesWithoutValues = new List<Match>();
+            var passes = 0;
 
             do
             {
@@ -79,9 +81,10 @@ namespace Translator.Core.DefaultTranslator.ValueParser
                     }
                 }
                 // Rescanning picks up placeholders brought in by resolved values. A value that
-                // keeps resolving to itself would loop forever.
+                // keeps resolving to itself stops after MaxPasses, its last placeholders left as
+                // they are.
                 matches = placeholderRegex.Matches(buffer.ToString());
-            } while (matches.Count > 0);
+            } while (matches.Count > 0 && ++passes < MaxPasses);
 
             // Marks are put back only after all passes, so unresolved placeholders come out
             // unchanged and are not retried.
@@ -92,7 +95,8 @@ namespace Translator.Core.DefaultTranslator.ValueParser
 
         private void ResetParametersWithoutValues(IList<Match> matchesWithoutValues)
         {
-            for (var i = 0; i < matchesWithoutValues.Count; i++)
+            // Highest mark first, so mark 1 is never taken for the start of mark 10.
+            for (var i = matchesWithoutValues.Count - 1; i >= 0; i--)
             {
                 var match = matchesWithoutValues[i];
                 var originalValue = match.Value;
