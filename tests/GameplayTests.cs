@@ -92,6 +92,19 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void TheShipMovedPastTheTrackEndIsDestroyedWithoutAnException()
+        {
+            StartRun();
+            Play("drag 472 1300");
+            Ship.transform.position += new Vector3(0, 0, 10000);
+
+            Play("drag 540 1300");
+
+            Assert.Null(Ship);
+            Assert.DoesNotContain(Output, line => line.StartsWith("[Exception]"));
+        }
+
+        [Fact]
         public void TheShipStopsAtACubeBesideIt()
         {
             StartRun();
@@ -117,6 +130,11 @@ namespace Game.Tests
             Play("click SecondChanceButton", "wait 0.5");
             Assert.Contains("[Ads] showing ad rewardedVideoSecondChance: Finished", Output);
             Assert.NotNull(Ship);
+            // The dead ship's triple-shot controllers no longer listen for game events.
+            var listeners = (System.Collections.IDictionary)typeof(MoreMountains.Tools.MMEventManager)
+                .GetField("subscribersList", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null);
+            Assert.DoesNotContain(((System.Collections.IEnumerable)listeners[typeof(MoreMountains.Tools.MMGameEvent)]).Cast<object>(),
+                listener => listener is TripleShotController controller && controller == null);
             Assert.False(Ship.IsPlaying);
 
             Play("touch 540 1300", "wait 0.5");
@@ -139,6 +157,21 @@ namespace Game.Tests
             Assert.Equal(GameState.GameOver, CurrentState);
             Assert.DoesNotContain(Output, line => line.StartsWith("[Ads] showing"));
             Assert.Null(Named("SecondChance"));
+            Assert.Null(Named("NewHighScoreLabel")); // 0 only equals the high score before it
+        }
+
+        [Fact]
+        public void TheSecondChanceSkippedStopsItsTimer()
+        {
+            StartRun();
+            Time.timeScale = 0; // the run stands still while the widget counts in unscaled time
+            var widget = (SecondChanceWidget)RulesTests.Get(Session, "secondChanceMenu");
+            int skips = 0;
+            widget.Show(() => { }, () => skips++);
+
+            Play("wait 0.1", "click SkipButton", "wait 6");
+
+            Assert.Equal(1, skips);
         }
 
         [Fact]
@@ -293,12 +326,19 @@ namespace Game.Tests
             Play("touch 540 1300", "drag 472 1300");
             var camera = Camera.main;
             var size = camera.orthographicSize;
+            var start = camera.transform.localPosition;
 
             // The next cube destroyed once a wider segment is on the track widens the view by 5/4.
             Assert.True(RunUntil(() => camera.orthographicSize > size + 0.01f, 8f));
             Play("wait 2");
             Assert.Equal(size + 1.25f, camera.orthographicSize, 2);
             Assert.Empty(Errors);
+
+            // Game over takes the camera back to where the session began.
+            Assert.True(RunUntil(() => Ship == null, 20f));
+            Play("release", "wait 3", "click SkipButton", "wait 3");
+            Assert.Equal(GameState.GameOver, CurrentState);
+            Assert.True(Vector3.Distance(start, camera.transform.localPosition) < 0.01f);
         }
     }
 }

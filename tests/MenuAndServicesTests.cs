@@ -81,12 +81,12 @@ namespace Game.Tests
 
             Assert.Equal(0f, AudioListener.volume);
             Assert.Equal("SoundOff", Named("SoundButton").GetComponent<Image>().sprite.name);
-            Assert.False(Camera.main.allowHDR);
+            Assert.True(Camera.main.GetComponent<Kino.Bloom>().enabled); // the unsaved medium steps up to high
 
             Boot();
-            Assert.Equal((false, 0), (Settings.SoundEnabled, Settings.GraphicsQuality));
+            Assert.Equal((false, 2), (Settings.SoundEnabled, Settings.GraphicsQuality));
             Assert.Equal(0f, AudioListener.volume);
-            Assert.False(Camera.main.allowHDR);
+            Assert.True(Camera.main.GetComponent<Kino.Bloom>().enabled);
         }
 
         // A saved -1 shows medium without saving it; a click on high steps to low; a saved
@@ -222,10 +222,21 @@ namespace Game.Tests
             Boot();
             Assert.Equal(-1, Settings.GraphicsQuality);
 
-            Play("touch 540 1300", "release");
+            Play("touch 540 1300", "drag 472 1300");
             Assert.NotNull(Find<QualityAutoConfigurer>());
-            RunUntilConfigured();
+            var readings = new System.Collections.Generic.List<int>();
+            for (int frame = 0; frame < 25 * 60 && Find<QualityAutoConfigurer>() != null; frame++)
+            {
+                int before = Output.Count(line => line.Contains("detected High framerate"));
+                EngineHost.Step();
+                if (Output.Count(line => line.Contains("detected High framerate")) > before) readings.Add(frame);
+            }
 
+            // Readings come 0.45 s apart, and the two that confirm the high setting are fresh ones.
+            Assert.Equal(12, readings.Count);
+            Assert.All(readings.Skip(1).Zip(readings, (next, previous) => next - previous), gap => Assert.InRange(gap, 27, 28));
+            Assert.Equal("[Log] Quality auto configurer detected High framerate 2 times.",
+                Output.Last(line => line.Contains("detected High framerate")));
             Assert.Null(Find<QualityAutoConfigurer>());
             Assert.Equal(1, Settings.GraphicsQuality); // 60 fps tries high, which Android never applies
             Assert.DoesNotContain("[Log] Quality configured to High.", Output);
@@ -233,6 +244,22 @@ namespace Game.Tests
             Boot();
             Play("touch 540 1300", "release");
             Assert.Null(Find<QualityAutoConfigurer>());
+        }
+
+        [Fact]
+        public void TheFpsCounterReadsASteadyFrameRateAlikeInEveryWindow()
+        {
+            var counter = new GameObject("Fps", typeof(FpsCounter)).GetComponent<FpsCounter>();
+            Time.timeScale = 0.8f; // frames of 1/75 s as the counter sees them: each 0.3 s window overshoots
+            var readings = new System.Collections.Generic.HashSet<int>();
+
+            for (int i = 0; i < 120; i++)
+            {
+                EngineHost.Step();
+                if (counter.FramesPerSecond > 0) readings.Add(counter.FramesPerSecond);
+            }
+
+            Assert.Single(readings);
         }
 
         static void RunUntilConfigured()
@@ -320,6 +347,19 @@ namespace Game.Tests
                     shown.Select(line => line.Substring("[Ads] showing ad ".Length)));
             else Assert.Empty(shown);
             Assert.Equal(mode == "unsupported", Named("DoubleScoreButton") == null);
+        }
+
+        [Fact]
+        public void EveryCallerWaitingForARewardedVideoIsToldWhenItIsReady()
+        {
+            Boot();
+            int ready = 0;
+
+            AdsManager.Instance.DoWhenRewardedVideoIsReady(RewardedVideoPlacement.DoubleScore, () => ready++);
+            AdsManager.Instance.DoWhenRewardedVideoIsReady(RewardedVideoPlacement.DoubleScore, () => ready++);
+            Play("wait 1");
+
+            Assert.Equal(2, ready);
         }
 
         [Fact]

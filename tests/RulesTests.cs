@@ -262,6 +262,21 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void MoverSwingsBetweenItsWorldLimitsUnderAMovedParent()
+        {
+            var parent = new GameObject("Row");
+            parent.transform.position = new Vector3(10f, 0f, 0f);
+            var cube = new GameObject("Cube", typeof(MoverBetweenLimits));
+            cube.transform.SetParent(parent.transform, false);
+
+            cube.GetComponent<MoverBetweenLimits>().StartMoving(1f, 3f, 1f);
+            Assert.Equal(1f, cube.transform.position.x, 3);
+            EngineHost.Run(1f);
+
+            Assert.Equal(3f, cube.transform.position.x, 2);
+        }
+
+        [Fact]
         public void MovingCubeSpawnsOneCubeWithHpBetweenHalfAndFullBudget()
         {
             var cubes = Spawn(Asset<MovingCubeSpawner>(), 100);
@@ -290,6 +305,17 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ACubeWithAnEmptyHpRangeTakesTheFirstColour()
+        {
+            Boot();
+            var cube = ((GameObjectPool<TargetCube>)Get(Find<Loader>(), "targetCubesPool")).Rent();
+
+            cube.Init(5, 5, 5, "test", _ => { }, _ => { });
+
+            Assert.Same(((Mesh[])Get(cube, "colorMeshes"))[0], ((MeshFilter)Get(cube, "mesh")).sharedMesh);
+        }
+
+        [Fact]
         public void ShotDamageIsSpentOnceAndResetRestoresIt()
         {
             Boot();
@@ -304,6 +330,23 @@ namespace Game.Tests
             damage.Reset();
 
             Assert.Equal((1, points), (damage.PossibleHitsLeft.Value, damage.damagePoints));
+        }
+
+        // ---- power-up aura ----
+
+        [Fact]
+        public void TheAuraBlinkFinishesOnlyWhenStopped()
+        {
+            var blink = new _TheGame.Scripts.FX.ParticlesBlinkEffect(new GameObject("Aura", typeof(ParticleSystem)).GetComponent<ParticleSystem>(), 0.5f);
+            int finished = 0;
+            blink.PlayEffect(Vector3.zero);
+            UniRx.Observable.Subscribe(blink.FinishedPlaying(), _ => finished++);
+
+            EngineHost.Run(1f);
+            Assert.Equal(0, finished);
+            blink.StopEffect();
+
+            Assert.Equal(1, finished);
         }
     }
 }

@@ -53,6 +53,8 @@ namespace DG.Tweening
             new Tweener(() => tr.position, v => tr.position = v, endValue, duration, tr) { snap = snapping };
         public static Tweener DOLocalMove(this Transform tr, Vector3 endValue, float duration, bool snapping = false) =>
             new Tweener(() => tr.localPosition, v => tr.localPosition = v, endValue, duration, tr) { snap = snapping };
+        public static Tweener DOMoveX(this Transform tr, float endValue, float duration, bool snapping = false) =>
+            Axis(tr, false, 0, endValue, duration, snapping);
         public static Tweener DOMoveY(this Transform tr, float endValue, float duration, bool snapping = false) =>
             Axis(tr, false, 1, endValue, duration, snapping);
         public static Tweener DOMoveZ(this Transform tr, float endValue, float duration, bool snapping = false) =>

@@ -73,15 +73,16 @@ namespace _TheGame.Scripts
         {
             // If the ad is already ready, TakeWhile stops on the first tick, so onReady still
             // waits about 0.5 s.
-            IDisposable disposable = Observable.Interval(TimeSpan.FromSeconds(0.5f))
+            IDisposable disposable = null;
+            disposable = Observable.Interval(TimeSpan.FromSeconds(0.5f))
                 .TakeWhile(_ => AdNotLoaded(placementId))
                 .Subscribe(_ => { }, () =>
                 {
                     onReady();
-                    adLoadDisposables[placementId].Dispose();
+                    disposable.Dispose();
                 });
-            // A second request for the same placement replaces the stored subscription, but the
-            // first one keeps polling.
+            // A second request for the same placement replaces the stored subscription; each one
+            // keeps polling and disposes only itself.
             adLoadDisposables[placementId] = disposable;
         }
 

@@ -49,7 +49,7 @@ namespace _TheGame.Scripts
             if (!colorToMesh.TryGetValue(colorIndexPoint, out uvsNews))
             {
                 List<Vector2> uvs = new List<Vector2>();
-                Mesh mesh = UnityEngine.Object.Instantiate(meshFilter.sharedMesh);
+                Mesh mesh = meshFilter.sharedMesh;
                 mesh.GetUVs(0, uvs);
 
                 uvsNews = new List<Vector2>();

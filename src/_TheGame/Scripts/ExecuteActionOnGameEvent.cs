@@ -75,9 +75,10 @@ namespace _TheGame.Scripts {
                 new System.Runtime.Serialization.DataContractSerializer(typeof(SerializableData)); 
             // File.Create truncates any existing file, so a failed write leaves it partial or
             // empty.
-            System.IO.FileStream file = System.IO.File.Create (filePath); 
-            serializer.WriteObject(file, data); 
-            file.Close();
+            using (System.IO.FileStream file = System.IO.File.Create (filePath))
+            {
+                serializer.WriteObject(file, data);
+            }
         }
 
         /// <summary>

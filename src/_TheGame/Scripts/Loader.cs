@@ -77,9 +77,8 @@ namespace _TheGame.Scripts
             OnStartProgress(0.3f);
 
             InitializeApplication();
-            // Seed from time since startup; at this point it is often near zero, giving similar
-            // sequences between launches.
-            UnityEngine.Random.InitState((int)Time.time);
+            // Seed from the system clock, so each launch gets its own sequence.
+            UnityEngine.Random.InitState(Environment.TickCount);
 
             targetCubesPool = new PooleableGameObjectPool<TargetCube>(targetCubePrefab);
 

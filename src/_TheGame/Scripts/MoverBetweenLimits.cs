@@ -15,7 +15,7 @@ namespace _TheGame.Scripts
             
             
             sequence = transform
-                .DOLocalMoveX(maxX, duration)
+                .DOMoveX(maxX, duration)
                 .SetEase(Ease.InOutSine) 
                 .SetLoops(-1, LoopType.Yoyo);
             sequence.Play();

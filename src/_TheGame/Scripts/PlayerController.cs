@@ -211,9 +211,9 @@ namespace _TheGame.Scripts
             var lastSegment = currentSegment;
             RaycastHit[] firstRayCastHits = CastRaysDownFromPlayer(position);
 
-            // Only the first hit is checked; if it is not on the Ground layer the previous segment
-            // is kept.
-            if (firstRayCastHits[0].collider.gameObject.layer == trackSegmentLayer)
+            // Only the first hit is checked; with no hit, or one not on the Ground layer, the
+            // previous segment is kept.
+            if (firstRayCastHits.Length > 0 && firstRayCastHits[0].collider.gameObject.layer == trackSegmentLayer)
             {
                 currentSegment = firstRayCastHits[0].collider.gameObject.GetComponentInParent<TrackSegment>();
                 nextCheckPositionZ = currentSegment.GetEndPosition().z;
@@ -239,8 +239,8 @@ namespace _TheGame.Scripts
 
             var hits = Physics.RaycastAll(ray, rayLength, trackSegmentLayerMask);
 
-            // Nothing below the player ends the run; callers still index hits[0], so this case
-            // must not reach them with an empty array.
+            // Nothing below the player ends the run; the empty array still goes back to the
+            // caller.
             if (hits.Length == 0)
             {
                 player.Value.DestroyPlayer();

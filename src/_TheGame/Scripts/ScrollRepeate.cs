@@ -13,11 +13,11 @@ namespace _TheGame.Scripts
         private void Start()
         {
             var sequence = DOTween.Sequence();
-            // Relative move with Restart loops jumps back to the start each cycle; -1 repeats
-            // forever.
+            // Relative move with Restart loops jumps back to the start each cycle, Incremental
+            // loops go on from the end; -1 repeats forever.
             sequence
                 .Append(transform.DOMove(moveBy, duration, false).SetRelative().SetEase(Ease.Linear))
-                .SetLoops(repeat, LoopType.Restart)
+                .SetLoops(repeat, incremental ? LoopType.Incremental : LoopType.Restart)
                 .Play();
         }
 

@@ -54,6 +54,7 @@ namespace _TheGame.Scripts
 
         private void RejectSecondChance()
         {
+            timer.Hide();
             Metrics.SecondChanceRejected();
             onSkip();
             SoundManager.Instance.PlayEffect(buttonSound);

@@ -203,7 +203,8 @@ namespace _TheGame.Scripts
                 maximumHp = 1;
             }
 
-            float byMax = fromMinimumHp / (maximumHp - minimumHp);
+            // An empty range (equal minimum and maximum) divides by one instead of zero.
+            float byMax = fromMinimumHp / Mathf.Max(1, maximumHp - minimumHp);
             colorChanger.SetColor(byMax);
             hitPointsLabel.text = ScoreUtil.ShortFormatNumber(currentHp);
         }

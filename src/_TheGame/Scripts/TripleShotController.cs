@@ -13,6 +13,11 @@ namespace _TheGame.Scripts
             this.MMEventStartListening();
         }
 
+        private void OnDestroy()
+        {
+            this.MMEventStopListening();
+        }
+
         public virtual void OnMMEvent(MMGameEvent gameEvent)
         {
             // Events other than the two triple-shot ones are ignored.

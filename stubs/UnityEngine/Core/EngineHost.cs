@@ -20,6 +20,7 @@ namespace UnityEngine
         public static string PersistentDataPath { get; set; } =
             Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "Game");
         public static bool QuitRequested { get; internal set; }
+        public static int? PinnedSeed { get; set; }
         public static NetworkReachability Reachability { get; set; } = NetworkReachability.ReachableViaLocalAreaNetwork;
         public static IEnumerable<GameObject> AllGameObjects => Objects.FindAll(g => !g.destroyed);
 
@@ -58,6 +59,7 @@ namespace UnityEngine
             keysDown.Clear(); keysPending.Clear();
             LayerMask.ResetNames();
             Physics.Reset();
+            PinnedSeed = seed;
             Random.InitState(seed);
             DebugBuild = false; PointerOverUI = false; QuitRequested = false;
             ScreenWidth = 1080; ScreenHeight = 1920;

@@ -5,7 +5,9 @@ namespace UnityEngine
     {
         static System.Random rng = new System.Random(0);
 
-        public static void InitState(int seed) => rng = new System.Random(seed);
+        // A seed pinned by the host (EngineHost.Reset) wins, so a game that seeds from the clock
+        // still replays the same run here.
+        public static void InitState(int seed) => rng = new System.Random(EngineHost.PinnedSeed ?? seed);
 
         // In [0, 1], both ends included.
         public static float value => (float)(rng.Next() / (double)(int.MaxValue - 1));

@@ -1,6 +1,7 @@
 using System;
 using UnityEngine;
 using UnityEngine.Networking;
+using _TheGame.Scripts.Utils;
 
 namespace _TheGame.Scripts.AppRating
 {
@@ -18,9 +19,14 @@ namespace _TheGame.Scripts.AppRating
 
         public AppRating()
         {
-            // The Android URL is always the one used here. SetIosRateUrl is never called in this
-            // class.
-            SetAndroidRateUrl();
+            if (ApplicationEnvironment.IsIos())
+            {
+                SetIosRateUrl();
+            }
+            else
+            {
+                SetAndroidRateUrl();
+            }
         }
 
         void SetIosRateUrl()

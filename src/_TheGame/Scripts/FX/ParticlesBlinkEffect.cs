@@ -123,12 +123,12 @@ namespace _TheGame.Scripts.FX {
         private void setNextBlinkTime() {
             this.timesBlinked++;
             //gets more fast over time
-            nextBlink =  Time.time + Math.Max(MIN_BLINK_TIME, (float) (Math.Pow(blinkTimeInterval * 0.95, timesBlinked))); 
+            nextBlink =  Time.time + Math.Max(MIN_BLINK_TIME, (float) (blinkTimeInterval * Math.Pow(0.95, timesBlinked))); 
         }
 
         public void PlayEffect(Vector3 worldPosition) {
-            // Each call adds a new subscription and keeps only the latest handle, so earlier
-            // pending timers cannot be cancelled.
+            // A new call cancels the pending timer of the last one before starting its own.
+            blinkTimerDisposable?.Dispose();
             blinkTimerDisposable = startBlinkingTimer.Subscribe(_ => StartBlinking());
         }
 
@@ -141,9 +141,9 @@ namespace _TheGame.Scripts.FX {
         }
 
         public IObservable<bool> FinishedPlaying() {
-            // BoolReactiveProperty replays its current value, so subscribing before blinking
-            // starts emits at once.
-            return this.isActive.Where(isActive => !isActive);
+            // BoolReactiveProperty replays its current value; that replay is skipped, so only a
+            // later stop counts as finished.
+            return this.isActive.Skip(1).Where(isActive => !isActive);
         }
     }
 }

@@ -212,6 +212,7 @@ namespace _TheGame.Scripts.PowerUps
 
             DestroyPowerUpFX();
             ReverseEffect();
+            effectActivated = false;
             FinishPowerUp();
         }
 

@@ -39,6 +39,7 @@ namespace _TheGame.Scripts.Settings
             var blackPixelsCount = 0;
 
             blackPixelsCount = CountBlackPixels(texture, width, rowsToCheck, blackPixelsCount);
+            UnityEngine.Object.Destroy(texture);
 
             var blackPixelRatio = blackPixelsCount / (float)totalPixelCount;
 

@@ -31,9 +31,8 @@ namespace _TheGame.Scripts.Settings
             FramesPerSecond = (int) (frameCount / deltaTime);
 
             frameCount = 0;
-            // Carries the overshoot past the window into the next one instead of resetting to
-            // zero.
-            deltaTime -= UpdateRate;
+            // The overshoot's frame was counted in this window, so its time is not carried over.
+            deltaTime = 0;
 
             if (text != null)
             {

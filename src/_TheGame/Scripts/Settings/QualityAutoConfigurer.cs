@@ -60,6 +60,7 @@ namespace _TheGame.Scripts.Settings
             if (timeSinceStarted > SecondsUntilDestroy)
             {
                 Destroy();
+                return;
             }
 
             deltaTime += Time.deltaTime;
@@ -72,7 +73,7 @@ namespace _TheGame.Scripts.Settings
 
             ConfigureQuality();
 
-            deltaTime -= TimeBetweenChecks;
+            deltaTime = 0;
         }
 
         private void ConfigureQuality()
@@ -91,12 +92,14 @@ namespace _TheGame.Scripts.Settings
                 }
 
                 Destroy();
+                return;
             }
 
             // After switching to high, two more high readings confirm it and finish.
             if (highFramerateCount >= 2 && triedHighestQuality)
             {
                 Destroy();
+                return;
             }
 
             // Ten high readings at medium try the high setting, which is then confirmed or rolled
@@ -104,6 +107,9 @@ namespace _TheGame.Scripts.Settings
             if (highFramerateCount >= 10 && !triedHighestQuality)
             {
                 SetHighQuality();
+                // The confirmation counts only readings taken at the new setting.
+                highFramerateCount = 0;
+                lowFramerateCount = 0;
             }
         }
 

@@ -77,8 +77,10 @@ namespace _TheGame.Scripts.Settings
 
         private void IncreaseQuality()
         {
-            // Wraps around: high (2) gives (2 + 1) % 3 = 0, low. An unsaved -1 also gives 0.
-            var newGraphicsQuality = (DataPersistence.Instance.Settings.GraphicsQuality + 1) % NumberOfQualitySettings;
+            // Wraps around: high (2) gives (2 + 1) % 3 = 0, low. An unsaved -1 shows medium, so it
+            // steps to high.
+            var graphicsQuality = DataPersistence.Instance.Settings.GraphicsQuality;
+            var newGraphicsQuality = ((graphicsQuality == NotConfigured ? 1 : graphicsQuality) + 1) % NumberOfQualitySettings;
             SetQuality(newGraphicsQuality);
         }
     }

@@ -93,15 +93,13 @@ namespace _TheGame.Scripts.Sound
         }
         
         /// <summary>
-        /// The clip plays once up front. The first use plays it again and starts the count at 1.
-        /// Later calls play again while the count is at most the limit, and each one raises the
-        /// count.
+        /// The first use plays the clip and starts the count at 1. Later calls play it only while
+        /// the count is at most the limit, and each one raises the count.
         /// </summary>
         public void PlayEffectLimetedByNumber(AudioClip clip, int limitAtTheSameTime = 1)
         {
             var clipName = clip.name;
-            PlayEffect(clip);
-            
+
             var clipCount = currentlyPlayingAmountMap.Get(clipName);
             clipCount
                 .Do(amount =>

@@ -9,8 +9,8 @@ namespace _TheGame.Scripts.Utils
 
         /// <summary>
         /// Values under 10,000 show in full. Up to 999,999 they show as thousands with at most two
-        /// decimals, and above that as millions. Example: 12,340 becomes "12.34K" and 1,500,000
-        /// becomes "1.5M".
+        /// decimals, and above that, or where the thousands would round to 1000, as millions.
+        /// Example: 12,340 becomes "12.34K", 999,999 "1M" and 1,500,000 "1.5M".
         /// </summary>
         public static string FormatNumber(this int num)
         {
@@ -20,7 +20,7 @@ namespace _TheGame.Scripts.Utils
         private static string FormatNumber(int num, int minToConvert, string format)
         {
             String numStr;
-            if (num >= 1000000)
+            if (num >= 1000000 || (num / 1000.0).ToString(format) == "1000")
             {
                 numStr = (num / 1000000.0).ToString(format) + "M";
             }

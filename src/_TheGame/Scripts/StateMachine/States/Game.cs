@@ -67,6 +67,7 @@ namespace _TheGame.Scripts.StateMachine.States
         private int currentHighScore;
         private bool highScoreReached;
         private SlowMotionController slowMotionController;
+        private Vector3 cameraStartLocalPosition;
 
         private void Awake()
         {
@@ -98,6 +99,8 @@ namespace _TheGame.Scripts.StateMachine.States
             Player.Value.OnPlayerDestroyed = OnPlayerDestroyed;
         }
 
+        public int HighScoreBeforeSession => currentHighScore;
+
         private void InitHighScore()
         {
             currentHighScore = DataPersistence.Instance.Data.HighScore;
@@ -109,6 +112,7 @@ namespace _TheGame.Scripts.StateMachine.States
             // Baseline for camera expansion. The camera only grows when the lane count rises above
             // this value.
             lastLanesCount = trackManager.CurrentSegmentLanes;
+            cameraStartLocalPosition = Camera.main.transform.localPosition;
             initialTime = Time.time;
             trackManager.SetCubesCollidersCallbacks(AccumulateScoreToAdd, OnPlayerCollision);
             // Collider callbacks only add to accumulatedScoreToAdd. This timer folds the buffer
@@ -270,11 +274,10 @@ namespace _TheGame.Scripts.StateMachine.States
             var cameraMain = Camera.main;
             if (!Camera.main.orthographic) return;
             var cameraTransform = cameraMain.transform;
-            // The ortho size goes back to an absolute 10.3. The position tween is relative, so it
-            // adds the offset again rather than undoing the expansion moves.
+            // The ortho size goes back to an absolute 10.3, and the camera to where it stood when
+            // the session began, undoing the expansion moves.
             cameraMain.DOOrthoSize(10.3f, 2f);
-            cameraTransform.DOLocalMove(new Vector3(1.7f, 3f, 1f), 2f)
-                .SetRelative();
+            cameraTransform.DOLocalMove(cameraStartLocalPosition, 2f);
         }
 
         private void SetShotsDestroyerToCameraTopPosition()

@@ -165,9 +165,9 @@ namespace _TheGame.Scripts.StateMachine.States
         {
             lastScore = gameState.CurrentScore;
             var highScore = DataPersistence.Instance.Data.HighScore;
-            // Equality means this run set the stored high score. This assumes death registration
-            // has already written it.
-            if (lastScore == highScore)
+            // Equality means this run holds the stored high score (death registration has already
+            // written it); only a score above the one stored before the session is a new record.
+            if (lastScore == highScore && lastScore > gameState.HighScoreBeforeSession)
             {
                 MMEventManager.TriggerEvent(new MMGameEvent(GameEventTypes.NewHighScore.ToString()));
             }
