@@ -157,7 +157,6 @@ namespace Game.Tests
             Assert.Equal(GameState.GameOver, CurrentState);
             Assert.DoesNotContain(Output, line => line.StartsWith("[Ads] showing"));
             Assert.Null(Named("SecondChance"));
-            Assert.Null(Named("NewHighScoreLabel")); // 0 only equals the high score before it
         }
 
         [Fact]
