@@ -23,9 +23,9 @@ namespace _TheGame.RemoteSettings
         private static void HandleRemoteUpdate()
         {
             Debug.Log("Remote Settings Update");
-            ShowInterstitials = UnityEngine.RemoteSettings.GetBool("show_interstitials", DefaultShowInterstitialsValue);
+            ShowInterstitials = UnityEngine.RemoteSettings.GetBool(RemoteSettingsKeys.ShowInterstitials, DefaultShowInterstitialsValue);
             // When a key is missing the defaults apply: interstitials on, every 3 games.
-            GamesBetweenInterstitials = UnityEngine.RemoteSettings.GetInt("games_between_interstitials", DefaultGamesBetweenInterstitialsValue);
+            GamesBetweenInterstitials = UnityEngine.RemoteSettings.GetInt(RemoteSettingsKeys.GamesBetweenInterstitials, DefaultGamesBetweenInterstitialsValue);
         }
     }
 }

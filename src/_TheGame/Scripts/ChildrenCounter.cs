@@ -26,7 +26,7 @@ namespace _TheGame.Scripts
 
             // Subtracting keeps the leftover time, so checks stay close to a 1 s rhythm even when
             // frame times vary.
-            deltaTime -= 1;
+            deltaTime -= TimeBetweenChecks;
         }
     }
 }

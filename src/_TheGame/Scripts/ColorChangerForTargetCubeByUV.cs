@@ -57,7 +57,7 @@ namespace _TheGame.Scripts
                 {
                     // Every vertex gets u = colorPoint, so the whole mesh samples a single column
                     // of the texture. The v values are kept.
-                    uvsNews.Add(new Vector2((colorPoint * 1), currentValue.y));
+                    uvsNews.Add(new Vector2(colorPoint, currentValue.y));
                 });
                 colorToMesh.Add(colorIndexPoint,uvsNews);
             }

@@ -90,10 +90,10 @@ namespace _TheGame.Scripts.CameraScripts
             Metrics.SetQuality(qualityTier, referral);
             switch (qualityTier)
             {
-                case 0:
+                case QualityTiers.Low:
                     SetLowQuality();
                     break;
-                case 1:
+                case QualityTiers.Medium:
                     SetMediumQuality();
                     break;
                 default:

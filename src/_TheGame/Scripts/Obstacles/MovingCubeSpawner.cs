@@ -19,7 +19,7 @@ namespace _TheGame.Scripts.Obstacles {
 
             segment = theSegment;
             segmentPositionCalculator = new SegmentPositionCalculator(theSegment);
-            laneWidth = 1.5f;
+            laneWidth = TrackSegment.LaneWidth;
 
             List<TargetCube> targetCubes = new List<TargetCube>();
 

@@ -88,7 +88,7 @@ namespace _TheGame.Scripts.Obstacles {
 
             // Movement is in lanes; 1.5 is the lane width in world units, so 1 moves one lane
             // right.
-            float range = cubeMovement * 1.5f;
+            float range = cubeMovement * TrackSegment.LaneWidth;
             moverBetweenLimits.StartMoving(
                 cubePosition.x, cubePosition.x + range,
                 animationSeconds, animationStartTime

@@ -17,15 +17,16 @@ namespace _TheGame.Scripts.Obstacles {
         public Vector3 FromLaneAndRow(int lane, int row, int rowsOffset, float normalizedPositionZ = 1f) {
             // With an even lane count lanes sit off-centre by half a lane, e.g. 4 lanes give a
             // left lane at x - 3 + 0.75 = x - 2.25.
-            var leftLaneOffsetIfNeeded = segment.GetLanesCount() % 2 == 0 ? 1.5f / 2f : 0;
-            var leftRowX = segment.transform.position.x - Mathf.Floor(segment.GetLanesCount() / 2f) * 1.5f +
+            var leftLaneOffsetIfNeeded = segment.GetLanesCount() % 2 == 0 ? TrackSegment.LaneWidth / 2f : 0;
+            var leftRowX = segment.transform.position.x -
+                           Mathf.Floor(segment.GetLanesCount() / 2f) * TrackSegment.LaneWidth +
                            leftLaneOffsetIfNeeded;
 
             var positionZ = Mathf.Lerp(segment.GetStartPosition().z, segment.GetEndPosition().z,
                                 normalizedPositionZ)
-                            + (row - rowsOffset) * 2.25f;
+                            + (row - rowsOffset) * TrackSegment.RowLength;
 
-            var finalPosition = new Vector3(GetXPosition(lane, leftRowX, 1.5f), 0f, positionZ);
+            var finalPosition = new Vector3(GetXPosition(lane, leftRowX, TrackSegment.LaneWidth), 0f, positionZ);
 
             return finalPosition;
         }

@@ -10,7 +10,7 @@ namespace _TheGame.Scripts.Settings
         /// Checks run every 0.45 seconds after a 5 second warm-up, and the configurer ends itself
         /// after 25 seconds.
         /// </summary>
-        private const float TimeBetweenChecks = 0.45000002f;
+        private const float TimeBetweenChecks = FpsCounter.UpdateRate * 1.5f;
         private const float DelayBeforeStartMeasuring = 5f;
         private const int SecondsUntilDestroy = 25;
 

@@ -114,9 +114,9 @@ namespace Translator.Core.DefaultTranslator.ValueParser
             var name = match.Groups[NameGroupName].Value;
             var positionValue = match.Groups[PositionGroupName].Value;
             var isCounter = positionValue.Length > 0;
-            // "@%1" maps to index 0. A name-only match gets int.MaxValue so it never lines up with
+            // "@%1" maps to index 0. A name-only match gets InvalidPosition so it never lines up with
             // a real position.
-            var position = isCounter ? int.Parse(positionValue) - 1 : int.MaxValue;
+            var position = isCounter ? int.Parse(positionValue) - 1 : Placeholder.InvalidPosition;
             return new Placeholder(replaceTextEquals, name, position, isTranslationKey);
         }
 
