@@ -49,7 +49,7 @@ public class CameraUtils
         return groundWorldPosition;
     }
 
-    public static Vector3 WorldToScreen(Vector3 wordPosition) {
-        return Camera.main.WorldToScreenPoint(wordPosition);
+    public static Vector3 WorldToScreen(Vector3 worldPosition) {
+        return Camera.main.WorldToScreenPoint(worldPosition);
     }
 }

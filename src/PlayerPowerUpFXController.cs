@@ -57,14 +57,12 @@ public class PlayerPowerUpFXController
     
     public void startPowerUp(string powerUpName)
     {
-        Maybe<PowerUpEffectData> maybe = getEffect(powerUpName);
-        
-		maybe.Do(powertUpData =>
+		getEffect(powerUpName).Do(powerUpData =>
 			{
 				// Plays the effect on every start, even while it is already running; the count
 				// records how many are active.
-				powertUpData.PlayableEffect.PlayEffect(player.Value.transform.position);
-				powertUpData.IncrementTimes();
+				powerUpData.PlayableEffect.PlayEffect(player.Value.transform.position);
+				powerUpData.IncrementTimes();
 			})
 			.DoWhenAbsent(() => Debug.Log("No se encontró el efecto:"+powerUpName));
     }
@@ -75,8 +73,7 @@ public class PlayerPowerUpFXController
     /// </summary>
     public void StopPowerUp(string powerUpName)
     {
-        var maybe = getEffect(powerUpName);
-		maybe.Do(powerUpData =>
+		getEffect(powerUpName).Do(powerUpData =>
 		{
 			if (powerUpData != null)
 			{

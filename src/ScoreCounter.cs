@@ -42,13 +42,12 @@ public class ScoreCounter : MonoBehaviour {
 
 	IEnumerator CountToCoroutine(int target, Action<int> updateLabelAction) {
 		int start = this.score;
-		float time = Time.time;
-		AnimationCurve animationCurve = AnimationCurve.Linear(0.0f, 0.0f, 1.0f, 1.0f);
+		float startTime = Time.time;
 
 		float progress = 0.0f;
 		while (progress < 1.0f) {
 
-			float elapsedTime = Time.time - time;
+			float elapsedTime = Time.time - startTime;
 			progress = elapsedTime / duration;
 			progress = Math.Min(progress, 1.0f);
 			// The cast truncates. score is kept per step so an interrupted count resumes from the

@@ -118,8 +118,8 @@ public class TrackSegment: MonoBehaviour, _TheGame.Scripts.Pools.PoolableGameObj
 
     public void GetPointAtInWorldUnit(float wt, out Vector3 pos, out Quaternion rot)
     {
-        var x = wt / WorldLength;
-        GetPointAt(x, out pos, out rot);
+        var t = wt / WorldLength;
+        GetPointAt(t, out pos, out rot);
     }
 
     /// <summary>
@@ -131,20 +131,20 @@ public class TrackSegment: MonoBehaviour, _TheGame.Scripts.Pools.PoolableGameObj
         float clampedT = Mathf.Clamp01(t);
 
         float tParam = (pathParent.childCount - 1) * clampedT;
-        int children = Mathf.FloorToInt(tParam);
+        int startChildIndex = Mathf.FloorToInt(tParam);
 
-        float u = tParam - children;
-        Transform segStart = pathParent.GetChild(children);
+        float u = tParam - startChildIndex;
+        Transform segStart = pathParent.GetChild(startChildIndex);
 
         // t = 1 lands exactly on the last child, which has no next child to lerp to.
-        if (children == pathParent.childCount - 1)
+        if (startChildIndex == pathParent.childCount - 1)
         {
             pos = segStart.position;
             rot = segStart.rotation;
             return;
         }
 
-        Transform segEnd = pathParent.GetChild(children + 1);
+        Transform segEnd = pathParent.GetChild(startChildIndex + 1);
 
         pos = Vector3.Lerp(segStart.position, segEnd.position, u);
         rot = Quaternion.Lerp(segStart.rotation, segEnd.rotation, u);
@@ -195,8 +195,7 @@ public class TrackSegment: MonoBehaviour, _TheGame.Scripts.Pools.PoolableGameObj
     /// </summary>
     private int GetSafeHp()
     {
-        var maxDamagePossible = MaxDamagePossible();
-        var safeHp = maxDamagePossible;
+        var safeHp = MaxDamagePossible();
         safeHp = Mathf.Max(safeHp, 4f);
         return (int)safeHp;
     }
@@ -204,9 +203,7 @@ public class TrackSegment: MonoBehaviour, _TheGame.Scripts.Pools.PoolableGameObj
     private float MaxDamagePossible()
     {
         var timeToFinalize = GetLength() / gameParameters.PlayerParameters.ScrollVelocity.Value;
-        var damageTaken = timeToFinalize * gameParameters.BaseDamagePerSecond.Value;
-
-        return damageTaken;
+        return timeToFinalize * gameParameters.BaseDamagePerSecond.Value;
     }
 
     private float GetLength()
@@ -256,18 +253,17 @@ public class TrackSegment: MonoBehaviour, _TheGame.Scripts.Pools.PoolableGameObj
     public void SpawnPowerUp(bool force)
     {
         if(!ShouldSpawnPowerUp() && !force) return;
-        var randomPowerUpFromPool = GetRandomPowerUpFromPool();
-        randomPowerUpFromPool
+        GetRandomPowerUpFromPool()
             .Where(_ => !powerUpSpawned)
-            .Do(powerUpPrefab =>
+            .Do(powerUpPool =>
             {
                 powerUpSpawned = true;
-                var go = powerUpPrefab.Rent();
+                var powerUp = powerUpPool.Rent();
                 
                 var positionCalculator = new SegmentPositionCalculator(this, false);
                 // Range excludes lanesCount, and starting at 1 leaves lane 0 out.
                 var anyPlayerLaneIndex = UnityEngine.Random.Range(1, lanesCount);
-                go.transform.position = positionCalculator.FromLane(anyPlayerLaneIndex, 0.25f);
+                powerUp.transform.position = positionCalculator.FromLane(anyPlayerLaneIndex, 0.25f);
             });
     }
 
@@ -292,12 +288,12 @@ public class TrackSegment: MonoBehaviour, _TheGame.Scripts.Pools.PoolableGameObj
 
     public IObservable<TrackSegment> WhenReadyToReturn()
     {
-        return ((PoolableGameObjectObservable<TrackSegment>) poolableHelper).WhenReadyToReturn();
+        return poolableHelper.WhenReadyToReturn();
     }
 
     public void ReturnToPool()
     {
-        ((PoolReturnable) poolableHelper).ReturnToPool();
+        poolableHelper.ReturnToPool();
     }
 
     public string GetCode() => segmentCode;

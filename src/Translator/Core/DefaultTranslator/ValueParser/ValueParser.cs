@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Text;
 using System.Text.RegularExpressions;
 using Collections.Map;
-using Functional.Maybe;
 
 namespace Translator.Core.DefaultTranslator.ValueParser
 {
@@ -64,9 +63,7 @@ namespace Translator.Core.DefaultTranslator.ValueParser
                     var match = matches[i];
                     var placeholder = PlaceholderFrom(match);
 
-                    Maybe<string> resolvedValueForPlaceholder;
-
-                    resolvedValueForPlaceholder = PlaceholderValueResolver.GetValueForPlaceholder(placeholder, translationKeysMap, namedValuesMap, positionalValues);
+                    var resolvedValueForPlaceholder = PlaceholderValueResolver.GetValueForPlaceholder(placeholder, translationKeysMap, namedValuesMap, positionalValues);
 
                     if (resolvedValueForPlaceholder.HasValue)
                     {
@@ -109,15 +106,15 @@ namespace Translator.Core.DefaultTranslator.ValueParser
 
         private static Placeholder PlaceholderFrom(Match match)
         {
-            var replaceTextEquals = match.Value;
+            var text = match.Value;
             var isTranslationKey = match.Groups[IsTranslationKeyGroupName].Value.Equals(TranslationKeyIndicator);
             var name = match.Groups[NameGroupName].Value;
             var positionValue = match.Groups[PositionGroupName].Value;
-            var isCounter = positionValue.Length > 0;
+            var isPositional = positionValue.Length > 0;
             // "@%1" maps to index 0. A name-only match gets InvalidPosition so it never lines up with
             // a real position.
-            var position = isCounter ? int.Parse(positionValue) - 1 : Placeholder.InvalidPosition;
-            return new Placeholder(replaceTextEquals, name, position, isTranslationKey);
+            var position = isPositional ? int.Parse(positionValue) - 1 : Placeholder.InvalidPosition;
+            return new Placeholder(text, name, position, isTranslationKey);
         }
 
         private void ReplaceMatch(Capture match, string withValue)
