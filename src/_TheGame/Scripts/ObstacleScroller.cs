@@ -17,17 +17,17 @@ namespace _TheGame.Scripts {
             Sequence mySequence = DOTween.Sequence();
             
             // inverse flips the direction to negative Z.
-            float multy=1;
+            float direction=1;
             if (inverse)
             {
-                multy=-1;
+                direction=-1;
             }
             
             mySequence.Append(
                 
                 (
                     ( 
-                        transform.DOMoveZ( multy*moveZby, moveZby/getScrollVelocity() ,false)
+                        transform.DOMoveZ( direction*moveZby, moveZby/getScrollVelocity() ,false)
                         ).SetRelative()).SetEase( Ease.Linear)
             );
             

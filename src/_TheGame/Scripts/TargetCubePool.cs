@@ -17,9 +17,9 @@ namespace _TheGame.Scripts
         }
         
         protected override TargetCube CreateInstance() {
-            var go = GameObject.Instantiate(prefab);
-            go.transform.SetParent(hierarchyParent);
-            return go;
+            var cube = GameObject.Instantiate(prefab);
+            cube.transform.SetParent(hierarchyParent);
+            return cube;
         }
     }
 }

@@ -42,13 +42,12 @@ namespace _TheGame.Scripts.Obstacles {
                 segmentPositionCalculator.FromLane(lane, 0.5f).z
             );
 
-            // Names are swapped: maxHp here is half of minHp and is passed as the Init minimum.
-            var minHp = safePathMaxHp;
-            var maxHp = minHp / 2;
+            var maxHp = safePathMaxHp;
+            var minHp = maxHp / 2;
             // Exclusive upper bound: hp lies in [half, full); with full 1 the half is 0 and hp is
             // 0.
-            var cubeHp = UnityEngine.Random.Range(maxHp, minHp);
-            targetCube.Init(maxHp, minHp, cubeHp, name, hitTarget, onPlayerCollision);
+            var cubeHp = UnityEngine.Random.Range(minHp, maxHp);
+            targetCube.Init(minHp, maxHp, cubeHp, name, hitTarget, onPlayerCollision);
 
             var moverBetweenLimits = targetCube.gameObject.GetComponent<MoverBetweenLimits>();
             var bounds = segment.BoundsCalculator.GetBounds();

@@ -18,7 +18,7 @@ namespace _TheGame.Scripts.Obstacles {
             // With an even lane count lanes sit off-centre by half a lane, e.g. 4 lanes give a
             // left lane at x - 3 + 0.75 = x - 2.25.
             var leftLaneOffsetIfNeeded = segment.GetLanesCount() % 2 == 0 ? TrackSegment.LaneWidth / 2f : 0;
-            var leftRowX = segment.transform.position.x -
+            var leftLaneX = segment.transform.position.x -
                            Mathf.Floor(segment.GetLanesCount() / 2f) * TrackSegment.LaneWidth +
                            leftLaneOffsetIfNeeded;
 
@@ -26,15 +26,15 @@ namespace _TheGame.Scripts.Obstacles {
                                 normalizedPositionZ)
                             + (row - rowsOffset) * TrackSegment.RowLength;
 
-            var finalPosition = new Vector3(GetXPosition(lane, leftRowX, TrackSegment.LaneWidth), 0f, positionZ);
+            var finalPosition = new Vector3(GetXPosition(lane, leftLaneX, TrackSegment.LaneWidth), 0f, positionZ);
 
             return finalPosition;
         }
 
-        private float GetXPosition(int lane, float leftRowX, float rowWidth) {
+        private float GetXPosition(int lane, float leftLaneX, float laneWidth) {
             if (mirrorsLanes)
-                return leftRowX + (segment.GetLanesCount() - 1 - lane) * rowWidth;
-            return leftRowX + lane * rowWidth;
+                return leftLaneX + (segment.GetLanesCount() - 1 - lane) * laneWidth;
+            return leftLaneX + lane * laneWidth;
         }
 
         /// <summary>

@@ -77,11 +77,11 @@ namespace _TheGame.Scripts.Tracks
 
         private TrackSegment InstantiateUnionSegment(TrackSegment segmentToInstantiate)
         {
-            var segment = segmentPoolProvider.Get(segmentToInstantiate);
+            var pool = segmentPoolProvider.Get(segmentToInstantiate);
             TrackSegment unionSegment = null;
             // The prefab must have been registered through LoadUnionConfiguration; otherwise
             // unionSegment stays null.
-            segment.Do((it) => { unionSegment = it.Rent(); });
+            pool.Do((it) => { unionSegment = it.Rent(); });
             unionSegment.transform.position = Vector3.zero;
             unionSegment.Initialize(staticCubesPool, new PoolProvider<PowerUps.PowerUp>(), gameParameters);
             return unionSegment;

@@ -51,13 +51,13 @@ namespace _TheGame.Scripts.Tracks
             float randomValue = UnityEngine.Random.value;
 
             float accumulatedProbability = 0f;
-            foreach (var _segmentConfig in possibleSegments)
+            foreach (var segmentConfig in possibleSegments)
             {
-                accumulatedProbability = accumulatedProbability + _segmentConfig.SegmentProbability;
+                accumulatedProbability = accumulatedProbability + segmentConfig.SegmentProbability;
 
                 if (randomValue < accumulatedProbability)
                 {
-                    return _segmentConfig.TrackSegmentPrefab;
+                    return segmentConfig.TrackSegmentPrefab;
                 }
             }
 

@@ -146,9 +146,8 @@ namespace _TheGame.Scripts.Tracks
             
             float playerZMovement = CurrentPLayerPosition.Value.transform.position.z - lastPosition.z;
             lastPosition = CurrentPLayerPosition.Value.transform.position;
-            var playerDisplacement = playerZMovement;
 
-            currentSegmentDistance += playerDisplacement;
+            currentSegmentDistance += playerZMovement;
             // At most one segment is retired per frame; any leftover distance carries over, so
             // segment boundaries do not drift.
             if (currentSegmentDistance > segments[0].WorldLength)

@@ -19,7 +19,7 @@ namespace _TheGame.Scripts.Tracks
             // An odd lane count adds half a lane so the middle lane is covered. Example: 5 lanes
             // gives 2 * 1.5 + 0.75 = 3.75 half-width; 6 lanes gives 4.5.
             var equalizer = lanes % 2 == 1 ? TrackSegment.LaneWidth / 2f : 0f;
-            var halfWidth = Mathf.Floor((float)lanes / 2f) * TrackSegment.LaneWidth + equalizer;
+            var halfWidth = Mathf.Floor(lanes / 2f) * TrackSegment.LaneWidth + equalizer;
             
             // Computed once in the constructor from the start x, so the bounds do not follow the
             // segment if it later moves sideways.

@@ -179,11 +179,11 @@ namespace _TheGame.Scripts.Upgrades
         /// Cost = 50 + 50 × level + floor(60 × coefficient × DPS × 1.5). Both DPS arguments are the
         /// same level. Example: at level 2 the coefficient is 0, so the cost is 150.
         /// </summary>
-        private int GetUpgradeLevelValue(int shotSpeedLevel, float additionalSecondsCoefficient)
+        private int GetUpgradeLevelValue(int level, float additionalSecondsCoefficient)
         {
             //basic value can change
-            var basicCost = 50 + shotSpeedLevel * 50;
-            var evaluatedDps = gameParameters.CalculateDamagePerSecond(shotSpeedLevel, shotSpeedLevel);
+            var basicCost = 50 + level * 50;
+            var evaluatedDps = gameParameters.CalculateDamagePerSecond(level, level);
             var additionalSeconds = 60 * additionalSecondsCoefficient;
 
             var coefficientPowerUp = evaluatedDps * PowerUpsDamageAdjustment;

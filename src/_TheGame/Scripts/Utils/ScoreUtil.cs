@@ -35,8 +35,7 @@ namespace _TheGame.Scripts.Utils
                 return trimRightZeros(num.ToString("#"));
             }
 
-            numStr = trimRightZeros(numStr);
-            return numStr;
+            return trimRightZeros(numStr);
         }
 
         public static string FormatNumber(long num)

@@ -250,9 +250,9 @@ namespace _TheGame.Scripts.StateMachine.States
             // proportion is ignored.
             if (!Camera.main.orthographic)
             {
-                var cam = cameraMain.transform.parent;
+                var cameraParent = cameraMain.transform.parent;
 
-                cam.DOLocalMove(new Vector3(0.5f, 4f, -7f), duration)
+                cameraParent.DOLocalMove(new Vector3(0.5f, 4f, -7f), duration)
                     .SetRelative();
                 return;
             }
@@ -352,8 +352,8 @@ namespace _TheGame.Scripts.StateMachine.States
         {
             if (playerRespawnFX)
             {
-                var deathFxInstance = Instantiate(playerRespawnFX);
-                deathFxInstance.transform.position = Player.Value.transform.position;
+                var respawnFxInstance = Instantiate(playerRespawnFX);
+                respawnFxInstance.transform.position = Player.Value.transform.position;
             }
             else
             {

@@ -70,7 +70,7 @@ namespace _TheGame.Scripts.StateMachine.States
             {
                 enterTrigger = "forceUpgradeEnter";
                 upgradesWidget.CannotUpgradeAtLeastOne()
-                    .Subscribe(forceUpgrade =>
+                    .Subscribe(_ =>
                     {
                         playAgainButtonAnimator.SetTrigger("playAgainButtonEnter");
                     })
