@@ -20,7 +20,7 @@ namespace _TheGame.Scripts
         private const string GameId = "YOUR_UNITY_ADS_GAME_ID";
         private static bool TestingMode { get; set; }
         System.Action onFinishViewingVideo = () => { };
-        System.Action onCancelledVideoVideo = () => { };
+        System.Action onCancelledVideo = () => { };
         System.Action onClosedInterstitial = () => { };
 
         void Awake()
@@ -155,7 +155,7 @@ namespace _TheGame.Scripts
             SaveAudioVolumeForWhenAdIsFinished();
 
             onFinishViewingVideo = onFinished;
-            onCancelledVideoVideo = onError;
+            onCancelledVideo = onError;
 
             var options = new ShowOptions
             {
@@ -211,10 +211,10 @@ namespace _TheGame.Scripts
                     onFinishViewingVideo();
                     break;
                 case ShowResult.Skipped:
-                    onCancelledVideoVideo();
+                    onCancelledVideo();
                     break;
                 case ShowResult.Failed:
-                    onCancelledVideoVideo();
+                    onCancelledVideo();
                     break;
             }
 

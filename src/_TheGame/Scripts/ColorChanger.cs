@@ -41,7 +41,6 @@ namespace _TheGame.Scripts
         /// </summary>
         public ColorChangerByMeshes(MeshFilter meshFilter, Mesh[] colorMeshes)
         {
-            var mesh = meshFilter.sharedMesh;
             this.meshFilter = meshFilter;
             colorsCount = colorMeshes.Length;
             lastColorIndexPoint = -1;

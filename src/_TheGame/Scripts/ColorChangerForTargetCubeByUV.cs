@@ -15,7 +15,7 @@ namespace _TheGame.Scripts
         /// <summary>
         /// The cache is static, so it is shared by every instance and kept between scenes.
         /// </summary>
-        private static Dictionary<float, List<Vector2>> colorToMesh;
+        private static Dictionary<float, List<Vector2>> colorToUvs;
         private float lastColorIndexPoint;
         private const int materialIndex = 0;
         [SerializeField] public MeshFilter meshFilter;
@@ -26,9 +26,9 @@ namespace _TheGame.Scripts
             var mesh = meshFilter.mesh;
             this.meshFilter = meshFilter;
             lastColorIndexPoint = -1;
-            if (colorToMesh == null)
+            if (colorToUvs == null)
             {
-                colorToMesh = new Dictionary<float, List<Vector2>>();
+                colorToUvs = new Dictionary<float, List<Vector2>>();
             }
         }
 
@@ -42,11 +42,11 @@ namespace _TheGame.Scripts
                 return;
             }
 
-            List<Vector2> uvsNews = new List<Vector2>();
+            List<Vector2> uvsNews;
             
             // A bucket's UVs are built once, from the first colorPoint seen in it. Later values in
             // the same bucket reuse that u value.
-            if (!colorToMesh.TryGetValue(colorIndexPoint, out uvsNews))
+            if (!colorToUvs.TryGetValue(colorIndexPoint, out uvsNews))
             {
                 List<Vector2> uvs = new List<Vector2>();
                 Mesh mesh = meshFilter.sharedMesh;
@@ -59,7 +59,7 @@ namespace _TheGame.Scripts
                     // of the texture. The v values are kept.
                     uvsNews.Add(new Vector2(colorPoint, currentValue.y));
                 });
-                colorToMesh.Add(colorIndexPoint,uvsNews);
+                colorToUvs.Add(colorIndexPoint,uvsNews);
             }
 
             // This writes to sharedMesh, so every object that uses that mesh asset changes colour.

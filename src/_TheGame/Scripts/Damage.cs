@@ -34,7 +34,7 @@ namespace _TheGame.Scripts
         /// </summary>
         public void Reset()
         {
-            transform.gameObject.transform.localScale = Vector3.one;
+            transform.localScale = Vector3.one;
             PossibleHitsLeft.Value = originalDmgCount;
             damagePoints = originalDamagePoints;
         }

@@ -111,9 +111,9 @@ namespace _TheGame.Scripts
             }
         }
 
-        public void IncreasePowerLevel(int powerLevelPowerValue)
+        public void IncreasePowerLevel(int nextLevelShotPowerValue)
         {
-            if (!SpendPoints(powerLevelPowerValue))
+            if (!SpendPoints(nextLevelShotPowerValue))
             {
                 return;
             }

@@ -7,7 +7,7 @@ namespace _TheGame.Scripts
     /// </summary>
     public class DontDestroyOnLoad : MonoBehaviour
     {
-        private static GameObject playerInstance;
+        private static GameObject firstInstance;
 
         void Awake()
         {
@@ -15,9 +15,9 @@ namespace _TheGame.Scripts
             // destroyed right after.
             DontDestroyOnLoad(gameObject);
 
-            if (playerInstance == null)
+            if (firstInstance == null)
             {
-                playerInstance = gameObject;
+                firstInstance = gameObject;
             }
             else
             {

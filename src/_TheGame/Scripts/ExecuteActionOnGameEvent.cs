@@ -86,7 +86,7 @@ namespace _TheGame.Scripts {
         /// returned instead.
         /// </summary>
         public SerializableData LoadFile() {
-            SerializableData obj = new SerializableData();
+            SerializableData data = new SerializableData();
             if (System.IO.File.Exists(filePath))
             {
                 try
@@ -97,7 +97,7 @@ namespace _TheGame.Scripts {
                     // before opening.
                     using (System.IO.FileStream file = System.IO.File.Open(filePath, System.IO.FileMode.Open))
                     {
-                        obj = (SerializableData) serializer.ReadObject(file);
+                        data = (SerializableData) serializer.ReadObject(file);
                     }
                 }
                 catch (Exception e)
@@ -106,9 +106,9 @@ namespace _TheGame.Scripts {
                 }
             }
             else {
-                obj = new SerializableData();
+                data = new SerializableData();
             }
-            return obj;
+            return data;
         }
 
         public void DeleteFile() {

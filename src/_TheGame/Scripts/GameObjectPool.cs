@@ -28,7 +28,7 @@ namespace _TheGame.Scripts
 			{
 				var parent = new GameObject().transform;
 				parent.gameObject.name = "[GENERIC POOL]" + prefab.name;
-				parent.transform.position = Vector3.zero;
+				parent.position = Vector3.zero;
 				this.hierarchyParent = parent;
 			}
 		}

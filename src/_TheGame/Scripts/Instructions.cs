@@ -46,9 +46,7 @@ namespace _TheGame.Scripts
 
         private bool ShouldNotStart()
         {
-            bool shouldNotStart = true;
-            shouldNotStart = ThereAreNotFingersTouchingTheBackground();
-            return shouldNotStart;
+            return ThereAreNotFingersTouchingTheBackground();
         }
 
         private bool TheMouseIsNotClickingTheBackground()

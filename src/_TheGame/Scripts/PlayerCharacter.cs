@@ -54,8 +54,7 @@ namespace _TheGame.Scripts
 
         private void InitPlayerDestroyedFx(ParticlesFx playerDestroyedFxPrefab)
         {
-            ParticlesFx instance = Instantiate(playerDestroyedFxPrefab);
-            playerDestroyedFx = instance;
+            playerDestroyedFx = Instantiate(playerDestroyedFxPrefab);
         }
         
 
@@ -151,24 +150,24 @@ namespace _TheGame.Scripts
         /// </summary>
         private void RotateEffect()
         {
-            Sequence s = DOTween.Sequence();
-            Sequence seq = s.Append(PivotTransform.DOLocalMoveZ(1.05f, 0.125f).SetEase(Ease.Linear).SetRelative())
+            Sequence bobSequence = DOTween.Sequence();
+            bobSequence.Append(PivotTransform.DOLocalMoveZ(1.05f, 0.125f).SetEase(Ease.Linear).SetRelative())
                 .Append(PivotTransform.DOLocalMoveZ(-2.1f, 0.25f).SetEase(Ease.Linear).SetRelative())
                 .Append(PivotTransform.DOLocalMoveZ(+1.05f, 0.125f).SetEase(Ease.Linear).SetRelative());
 
             
-            Sequence seq2 = DOTween.Sequence();
-            Sequence rote1 = seq2.Append(PivotTransform.DOLocalRotate(new Vector3(-360f,0f, 0f), 0.5f,RotateMode.Fast )
+            Sequence rollSequence = DOTween.Sequence();
+            rollSequence.Append(PivotTransform.DOLocalRotate(new Vector3(-360f,0f, 0f), 0.5f,RotateMode.Fast )
                     .SetEase(Ease.Linear)
                     .SetRelative()
                     .SetLoops(1, LoopType.Restart)
             );
             
-            seq2.Insert(0,PivotTransform.DOLocalMoveY(0.7f, 0.25f).SetEase(Ease.InOutCirc)
+            rollSequence.Insert(0,PivotTransform.DOLocalMoveY(0.7f, 0.25f).SetEase(Ease.InOutCirc)
                 .SetRelative()
                 .SetLoops(2,LoopType.Yoyo)
             );
-            rote1.Join(seq).Play();
+            rollSequence.Join(bobSequence).Play();
 
         }
     }

@@ -73,7 +73,7 @@ namespace _TheGame.Scripts
             this.UpdateAsObservable()
                 .Where(_ => player.Value != null && player.Value.IsPlaying)
                 .TakeUntilDisable(gameObject)
-                .Subscribe(move => RotateToZero(player.Value.model.transform));
+                .Subscribe(_ => RotateToZero(player.Value.model.transform));
         }
 
         private void UpdatePlayerPosition(Vector2 move)
@@ -84,11 +84,11 @@ namespace _TheGame.Scripts
                 return;
             }
 
-            float direction = move.x;
-            direction *= movementMultiplier;
+            float deltaX = move.x;
+            deltaX *= movementMultiplier;
 
             var lastPosition = player.Value.transform.position;
-            player.Value.transform.position = GetNewPlayerPosition(direction);
+            player.Value.transform.position = GetNewPlayerPosition(deltaX);
 
             Tilt(lastPosition, player.Value.transform.position);
         }

@@ -23,24 +23,24 @@ namespace _TheGame.Scripts
             Start(0, 1.2f, 1.2f);
         }
 
-        public void Start(float duration, float enterSlowMotionDuration = 1.2f, float xitSlowMotionDuration = 1.2f)
+        public void Start(float duration, float enterSlowMotionDuration = 1.2f, float exitSlowMotionDuration = 1.2f)
         {
             Debug.Log("Starting Slowmotion");
             // Any running ramp is disposed first, so two coroutines never write Time.timeScale
             // against each other.
             finishCurrentSlowMotionCoroutine();
             EnterSlowMotionDuration = enterSlowMotionDuration;
-            ExitSlowMotionDuration = xitSlowMotionDuration;
-            var cancelationObservable = Observable.FromCoroutine(EnterSlowMotion);
+            ExitSlowMotionDuration = exitSlowMotionDuration;
+            var slowMotionObservable = Observable.FromCoroutine(EnterSlowMotion);
             // With a duration of zero or less the game stays slowed until Stop is called;
             // otherwise it waits that many seconds after entering and then ramps back to 1.
             if (duration > 0)
             {
-                cancelationObservable = cancelationObservable
+                slowMotionObservable = slowMotionObservable
                     .SelectMany(_ => Observable.Timer(TimeSpan.FromSeconds(duration)))
                     .SelectMany(_ => Observable.FromCoroutine(ExitSlowMotion));
             }
-            slowMotionDisposable = cancelationObservable.Subscribe();
+            slowMotionDisposable = slowMotionObservable.Subscribe();
         }
 
         private void finishCurrentSlowMotionCoroutine()

@@ -17,8 +17,8 @@ namespace _TheGame.Scripts.CameraScripts
         {
             while (true)
             {
-                var newZ = CameraUtils.ScreenMiddleTopToWorldGroundPosition();
-                transform.position = new Vector3(0, 0, newZ.z);
+                var topGroundPosition = CameraUtils.ScreenMiddleTopToWorldGroundPosition();
+                transform.position = new Vector3(0, 0, topGroundPosition.z);
                 // Updates only about once a second, so the position can lag behind fast camera
                 // movement.
                 yield return new WaitForSeconds(1f);

@@ -99,8 +99,8 @@ namespace _TheGame.Scripts.FX {
         private Animator GetAnimator(GameObject parent) {
             // The animator must sit on the first child; GetChild throws when there are no
             // children.
-            Transform c = parent.transform.GetChild(0);
-            Animator animator = c.GetComponent<Animator>();
+            Transform firstChild = parent.transform.GetChild(0);
+            Animator animator = firstChild.GetComponent<Animator>();
             if (animator == null) {
                 throw new Exception("Cannot find Animator in game object " + gameObject.name);
             }

@@ -19,11 +19,11 @@ namespace _TheGame.Scripts.PowerUps
         /// </summary>
         protected override void InstantiatePowerUpFX()
         {
-            var previousLastGo = lastMultishotPickedUp;
+            var previousPickup = lastMultishotPickedUp;
             lastMultishotPickedUp = this;
-            if (previousLastGo != null)
+            if (previousPickup != null)
             {
-                previousLastGo.StopEffect();
+                previousPickup.StopEffect();
             }
 			
             base.InstantiatePowerUpFX();

@@ -122,7 +122,7 @@ namespace _TheGame.Scripts.PowerUps
             return instance.GetComponent<IPlayableEffect>();
         }
 
-        private void InitPowerUpFxAura(GameObject fxPrebaf)
+        private void InitPowerUpFxAura(GameObject fxPrefab)
         {
             var powerUpName = GetPowerUpName();
 
@@ -132,7 +132,7 @@ namespace _TheGame.Scripts.PowerUps
             // first creates it.
             if (playerPowerUpFxController.HasPowerUp(powerUpName)) return;
 
-            GameObject prefabInstance = Instantiate(fxPrebaf);
+            GameObject prefabInstance = Instantiate(fxPrefab);
             ParticlesFx particlesFx = prefabInstance.GetComponent<ParticlesFx>();
 
             // The aura starts blinking timeBeforeBlink seconds before the effect ends, e.g.

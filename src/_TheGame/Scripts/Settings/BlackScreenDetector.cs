@@ -12,7 +12,7 @@ namespace _TheGame.Scripts.Settings
 
         public static IObservable<Unit> ScreenIsBlack()
         {
-            return Observable.FromCoroutine<bool>((observer, b) => IsBlackScreen(observer))
+            return Observable.FromCoroutine<bool>((observer, _) => IsBlackScreen(observer))
                 .Where(isBlack => isBlack)
                 .AsUnitObservable();
         }
@@ -36,9 +36,7 @@ namespace _TheGame.Scripts.Settings
             // the height.
             var rowsToCheck = Enumerable.Range(1, pointsToCheck).Select(x => x * pixelsForNextCheck).ToArray();
             var totalPixelCount = rowsToCheck.Length * width;
-            var blackPixelsCount = 0;
-
-            blackPixelsCount = CountBlackPixels(texture, width, rowsToCheck, blackPixelsCount);
+            var blackPixelsCount = CountBlackPixels(texture, width, rowsToCheck, 0);
             UnityEngine.Object.Destroy(texture);
 
             var blackPixelRatio = blackPixelsCount / (float)totalPixelCount;
@@ -96,8 +94,7 @@ namespace _TheGame.Scripts.Settings
         {
             var pixel = texture.GetPixel(x, y);
             // Only exact zero counts; dark but non-zero pixels are not black.
-            var isBlack = pixel.r == 0 && pixel.g == 0 && pixel.b == 0;
-            return isBlack;
+            return pixel.r == 0 && pixel.g == 0 && pixel.b == 0;
         }
     }
 }

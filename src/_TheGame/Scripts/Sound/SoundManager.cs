@@ -15,7 +15,7 @@ namespace _TheGame.Scripts.Sound
     public class SoundManager : MonoBehaviour
     {
         private const string SHOOT_SOUND_NAME = "CubeHit";
-        private const string SUBE_DESTROY_SOUND_NAME = "CubeDestroy";
+        private const string CUBE_DESTROY_SOUND_NAME = "CubeDestroy";
         public static SoundManager Instance;
 
         // Audio source variables
@@ -42,8 +42,8 @@ namespace _TheGame.Scripts.Sound
 
         //Limited Play Settings
         private readonly Collections.Map.Map<string, int> currentlyPlayingAmountMap = Collections.Map.Map.Empty<string, int>();
-        DateTime nexAllowedTimeToPlayCubeHit = DateTime.UtcNow;
-        DateTime nexAllowedTimeToPlayCubedestroy = DateTime.UtcNow;
+        DateTime nextAllowedTimeToPlayCubeHit = DateTime.UtcNow;
+        DateTime nextAllowedTimeToPlayCubeDestroy = DateTime.UtcNow;
 
         #region Setter Methods
 
@@ -81,14 +81,14 @@ namespace _TheGame.Scripts.Sound
         /// </summary>
         public void PlayEffectLimetedByTime(AudioClip clip, double milliSecondsUntilNextPlay = 50)
         {
-            if (clip.name == SHOOT_SOUND_NAME && nexAllowedTimeToPlayCubeHit <= DateTime.UtcNow)
+            if (clip.name == SHOOT_SOUND_NAME && nextAllowedTimeToPlayCubeHit <= DateTime.UtcNow)
             {
                 PlayEffect(clip);
-                nexAllowedTimeToPlayCubeHit = DateTime.UtcNow.AddMilliseconds(milliSecondsUntilNextPlay);   
-            } else if (clip.name == SUBE_DESTROY_SOUND_NAME && nexAllowedTimeToPlayCubedestroy <= DateTime.UtcNow) 
+                nextAllowedTimeToPlayCubeHit = DateTime.UtcNow.AddMilliseconds(milliSecondsUntilNextPlay);   
+            } else if (clip.name == CUBE_DESTROY_SOUND_NAME && nextAllowedTimeToPlayCubeDestroy <= DateTime.UtcNow) 
             {
                 PlayEffect(clip);
-                nexAllowedTimeToPlayCubedestroy = DateTime.UtcNow.AddMilliseconds(milliSecondsUntilNextPlay);   
+                nextAllowedTimeToPlayCubeDestroy = DateTime.UtcNow.AddMilliseconds(milliSecondsUntilNextPlay);   
             }
         }
         
