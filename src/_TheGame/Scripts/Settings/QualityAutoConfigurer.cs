@@ -150,18 +150,18 @@ namespace _TheGame.Scripts.Settings
 
         private void SetLowQuality()
         {
-            detectedQualitySetting = 0;
+            detectedQualitySetting = QualityTiers.Low;
 
             Debug.Log("Quality configured to Low.");
-            qualityConfigurer.SetQuality(0, QualityReferral.AutoConfigurer);
+            qualityConfigurer.SetQuality(QualityTiers.Low, QualityReferral.AutoConfigurer);
         }
 
         private void SetMediumQuality()
         {
-            detectedQualitySetting = 1;
+            detectedQualitySetting = QualityTiers.Medium;
 
             Debug.Log("Quality configured to Medium.");
-            qualityConfigurer.SetQuality(1, QualityReferral.AutoConfigurer);
+            qualityConfigurer.SetQuality(QualityTiers.Medium, QualityReferral.AutoConfigurer);
         }
 
         private void SetHighQuality()
@@ -171,11 +171,11 @@ namespace _TheGame.Scripts.Settings
             // On Android high is never applied; the flag is still set so later checks confirm or
             // fall back to medium.
             if (ApplicationEnvironment.IsAndroid()) return;
-            detectedQualitySetting = 2;
+            detectedQualitySetting = QualityTiers.High;
 
             Debug.Log("Quality configured to High.");
 
-            qualityConfigurer.SetQuality(2, QualityReferral.AutoConfigurer);
+            qualityConfigurer.SetQuality(QualityTiers.High, QualityReferral.AutoConfigurer);
         }
     }
 }

@@ -60,19 +60,19 @@ namespace _TheGame.Scripts.Settings
         private void SetLowQuality()
         {
             qualityImage.sprite = orderedSprites[0];
-            qualityConfigurer.SetQuality(0, QualityReferral.Settings);
+            qualityConfigurer.SetQuality(QualityTiers.Low, QualityReferral.Settings);
         }
 
         private void SetMediumQuality()
         {
             qualityImage.sprite = orderedSprites[1];
-            qualityConfigurer.SetQuality(1, QualityReferral.Settings);
+            qualityConfigurer.SetQuality(QualityTiers.Medium, QualityReferral.Settings);
         }
 
         private void SetHighQuality()
         {
             qualityImage.sprite = orderedSprites[2];
-            qualityConfigurer.SetQuality(2, QualityReferral.Settings);
+            qualityConfigurer.SetQuality(QualityTiers.High, QualityReferral.Settings);
         }
 
         private void IncreaseQuality()
@@ -80,7 +80,8 @@ namespace _TheGame.Scripts.Settings
             // Wraps around: high (2) gives (2 + 1) % 3 = 0, low. An unsaved -1 shows medium, so it
             // steps to high.
             var graphicsQuality = DataPersistence.Instance.Settings.GraphicsQuality;
-            var newGraphicsQuality = ((graphicsQuality == NotConfigured ? 1 : graphicsQuality) + 1) % NumberOfQualitySettings;
+            var newGraphicsQuality =
+                ((graphicsQuality == NotConfigured ? QualityTiers.Medium : graphicsQuality) + 1) % NumberOfQualitySettings;
             SetQuality(newGraphicsQuality);
         }
     }

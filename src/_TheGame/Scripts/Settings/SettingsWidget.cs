@@ -50,8 +50,8 @@ namespace _TheGame.Scripts.Settings
                 // completes.
                 qualityHdrSubscription = BlackScreenDetector.ScreenIsBlack().Subscribe(_ =>
                 {
-                    qualityConfigurer.SetQuality(0, QualityReferral.HdrDetector);
-                    DataPersistence.Instance.SetGraphicsQuality(0);
+                    qualityConfigurer.SetQuality(QualityTiers.Low, QualityReferral.HdrDetector);
+                    DataPersistence.Instance.SetGraphicsQuality(QualityTiers.Low);
                     DataPersistence.Instance.ForceNoHdrQuality();
                     qualitySetting.gameObject.SetActive(false);
                 }, () => qualityHdrSubscription.Dispose());
