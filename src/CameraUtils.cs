@@ -5,7 +5,7 @@ public class CameraUtils
     /// <summary>
     /// Point on the ground plane. Every ground conversion uses this point with an upward normal.
     /// </summary>
-    public static Vector3 GroundPositition = Vector3.zero;
+    public static Vector3 GroundPosition = Vector3.zero;
 
     public CameraUtils()
     {
@@ -37,7 +37,7 @@ public class CameraUtils
     public static Vector3 ScreenToGroundWorldPosition(Vector3 position) {
         var screenPosition = new Vector2(position.x, position.y);
         var ray = Camera.main.ScreenPointToRay(screenPosition);
-        var plane = new Plane(Vector3.up, GroundPositition);
+        var plane = new Plane(Vector3.up, GroundPosition);
         var rayDistance = 0f;
 
         var groundWorldPosition = Vector3.zero;

@@ -32,7 +32,7 @@ public class PlayerPowerUpFXController
             TimesPlaying--;
         }
 
-        public void ResetPlayingounter()
+        public void ResetPlayingCounter()
         {
             TimesPlaying = 0;
         }

@@ -7,11 +7,11 @@ namespace _TheGame.Scripts {
 
 		public bool WithAceleration;
         
-		private float acumulatedTime = 0;
+		private float accumulatedTime = 0;
 		private float lastVelocity = 0;
 		private float currentVelocity = 0;
 		/// <summary>
-		/// Neither this nor acumulatedTime or lastVelocity is read by Update.
+		/// Neither this nor accumulatedTime or lastVelocity is read by Update.
 		/// </summary>
 		private float timeToReachMaxVelocity = 0.3f;
 

@@ -286,9 +286,9 @@ namespace _TheGame.Scripts
         {
             // Damage is capped at the remaining HP and otherwise rounded up. For example, 2.1
             // against 10 HP removes 3, and 50 against 4 HP removes 4, so HP never goes below zero.
-            int recivedDamage = damage > currentHp ? currentHp : (int) Math.Ceiling(damage);
-            currentHp -= recivedDamage;
-            onHitByShot(recivedDamage);
+            int receivedDamage = damage > currentHp ? currentHp : (int) Math.Ceiling(damage);
+            currentHp -= receivedDamage;
+            onHitByShot(receivedDamage);
             SetColorByHP();
         }
 
